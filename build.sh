@@ -21,7 +21,8 @@ done
 dotnet build IXVEVO.sln -nologo -v q -clp:ErrorsOnly
 [ "$1" = "--no-test" ] && exit 0
 export MONO_IOMAP=all
-export TEMP=${TEMP:-$(mktemp -d)} TMP=${TMP:-$TEMP}
+export TEMP=${TEMP:-$(mktemp -d)}
+export TMP=${TMP:-$TEMP}
 RUNNER=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472)/xunit.console.exe
 set +e
 xvfb-run -a mono "$RUNNER" bin/IXVEVO.Tests.dll -noshadow -parallel none > bin/test-output.txt 2>&1

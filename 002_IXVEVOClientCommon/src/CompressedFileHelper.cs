@@ -78,5 +78,59 @@ namespace IXVEVO.Client.Common
                 return false;
             }
         }
+
+        /// <summary>
+        /// Extracts the entries the filter accepts (all when it is null) to the destination
+        /// folder. Failures are logged and give false.
+        /// </summary>
+        public static bool ExtractAll(string archive, string targetDir, Predicate<string> filter = null)
+        {
+            try
+            {
+                using (var archiveToExtract = IXVEVO.Manageability.Compression.CompressionStream.Unpack(archive))
+                {
+                    archiveToExtract.ExtractFiles(targetDir, filter);
+                }
+                return true;
+            }
+            catch (Exception e)
+            {
+                Log.Error("Archive failed for " + archive + " , target dir " + targetDir + ". Exception " + e.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Extracts only the files below the listed archive folders (relative, '\\'-separated),
+        /// keeping their paths; when recursive is false, only the files directly in them. Gives
+        /// false when no entry lies in the listed folders or the extraction fails.
+        /// </summary>
+        public static bool ExtractAllFromListOfPaths(string archive, string[] pathList, string targetDir, bool recursive)
+        {
+            Predicate<string> inPaths = entry => Array.Exists(pathList, path =>
+            {
+                string name = entry.TrimStart('\\');
+                string folder = path.Trim().Trim('\\') + "\\";
+                return name.StartsWith(folder, StringComparison.OrdinalIgnoreCase) && (recursive || name.IndexOf('\\', folder.Length) < 0);
+            });
+
+            try
+            {
+                using (var archiveToExtract = IXVEVO.Manageability.Compression.CompressionStream.Unpack(archive))
+                {
+                    if (!archiveToExtract.Contains(inPaths))
+                    {
+                        return false;
+                    }
+                    archiveToExtract.ExtractFiles(targetDir, inPaths);
+                }
+                return true;
+            }
+            catch (Exception e)
+            {
+                Log.Error("Archive failed for " + archive + " , target dir " + targetDir + ". Exception " + e.Message);
+                return false;
+            }
+        }
     }
 }

@@ -56,7 +56,7 @@ namespace IXVEVO.Client.Common
                 // StreamReader detects a byte-order mark. CurrentEncoding becomes UTF-8 only after
                 // a read that found a UTF-8 mark, so the encoding is taken after ReadToEnd; a file
                 // with no mark stays on the default encoding and is left alone.
-                using (StreamReader sr = new StreamReader(fileSpec, Encoding.Default))
+                using (StreamReader sr = new StreamReader(fileSpec, Encoding.ASCII))
                 {
                     allText = sr.ReadToEnd();
                     encodingFound = sr.CurrentEncoding;
@@ -169,7 +169,7 @@ namespace IXVEVO.Client.Common
 
             // When the path has no backslash, LastIndexOf gives -1 and the whole string is kept. A
             // name without a dot makes the second Substring throw.
-            filename = strCVAFileName.Substring(strCVAFileName.LastIndexOf("\\") + 1);
+            filename = strCVAFileName.Substring(strCVAFileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
             filename = filename.Substring(0, filename.LastIndexOf("."));
 
             return filename;
@@ -833,7 +833,7 @@ namespace IXVEVO.Client.Common
 
         public string GetSilentInstallProgramName()
         {
-            int slashIndex = strCVAFileName.LastIndexOf("\\");
+            int slashIndex = strCVAFileName.LastIndexOfAny(new char[] { '\\', '/' });
             slashIndex++;
 
             string executableName = strCVAFileName.Substring(slashIndex);

@@ -206,6 +206,87 @@ namespace IXVEVO.Client.Common
 		}
 
 		/// <summary>
+		/// Adds one row per node matching the xpath to the table: the key attribute's value (when
+		/// includeKeyColumn) and the inner text of each child element, in columns named after
+		/// them. Missing columns are added.
+		/// </summary>
+		/// <returns>Returns true when succeeded, otherwise returns false with error information.</returns>
+		public static bool GetParentIdAttributeAndChildNodeNameValues(string fileSpec, string xPath, ref DataTable table, out string error, string keyAttributeName, bool includeKeyColumn)
+		{
+			error = string.Empty;
+
+			try
+			{
+				XmlDocument xml = new XmlDocument();
+				xml.Load(fileSpec);
+
+				foreach (XmlNode node in xml.DocumentElement.SelectNodes(xPath))
+				{
+					if (includeKeyColumn && !table.Columns.Contains(keyAttributeName))
+					{
+						table.Columns.Add(keyAttributeName, typeof(string));
+					}
+					foreach (XmlNode childNode in node.ChildNodes)
+					{
+						if (childNode.NodeType == XmlNodeType.Element && !table.Columns.Contains(childNode.Name))
+						{
+							table.Columns.Add(childNode.Name, typeof(string));
+						}
+					}
+
+					DataRow row = table.NewRow();
+					if (includeKeyColumn)
+					{
+						row[keyAttributeName] = node.Attributes[keyAttributeName]?.Value;
+					}
+					foreach (XmlNode childNode in node.ChildNodes)
+					{
+						if (childNode.NodeType == XmlNodeType.Element)
+						{
+							row[childNode.Name] = childNode.InnerText;
+						}
+					}
+					table.Rows.Add(row);
+				}
+
+				return true;
+			}
+			catch (Exception ex)
+			{
+				error = ex.Message;
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Gets the values of the named attributes of every node matching the xpath, one array
+		/// per node in the order of attributeNames; a missing attribute gives null.
+		/// </summary>
+		/// <returns>Returns the list, empty with error information on failure; never null.</returns>
+		public static List<string[]> GetAllNodeAttributes(string fileSpec, string xPath, string[] attributeNames, out string error)
+		{
+			error = string.Empty;
+			List<string[]> values = new List<string[]>();
+
+			try
+			{
+				XmlDocument xml = new XmlDocument();
+				xml.Load(fileSpec);
+
+				foreach (XmlNode node in xml.DocumentElement.SelectNodes(xPath))
+				{
+					values.Add(Array.ConvertAll(attributeNames, name => node.Attributes[name]?.Value));
+				}
+			}
+			catch (Exception ex)
+			{
+				error = ex.Message;
+			}
+
+			return values;
+		}
+
+		/// <summary>
 		/// return all child nodes from xml in a data set.  (actually preferable to string pair idea since major hotfix has 3 values for
 		/// each
 		/// child node)
@@ -292,6 +373,16 @@ namespace IXVEVO.Client.Common
 				error = ex.Message;
 				return dc;
 			}
+		}
+
+		/// <summary>
+		/// Checks the signature of a signed xml file (a task sequence template).
+		/// </summary>
+		/// <param name="fileSpec">Spec of the xml file</param>
+		/// <returns>True only when the file is signed by IXVEVO and unchanged since.</returns>
+		public static bool ValidateXmlFileSignature(string fileSpec)
+		{
+			return IXVEVO.Common.Utilities.DigitalSignature.XmlFileSignature.ValidSignedByHp(fileSpec);
 		}
 	}
 }

@@ -56,6 +56,19 @@ namespace IXVEVO.Client.Common
             }
         }
 
+        // True when the file's Authenticode signature and chain verify, whoever signed it.
+        public static bool VerifyAuthenticode(string target)
+        {
+            try
+            {
+                return VerifyFileSignature(target);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         public static bool VerifySignedByHP(string target)
         {
             return VerifySignedByCompany(target, hpCNCompanyName);
