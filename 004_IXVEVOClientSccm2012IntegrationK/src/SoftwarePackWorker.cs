@@ -4,7 +4,6 @@ using IXVEVO.Client.Common;
 using IXVEVO.Client.Sccm2012.IntegrationKit.Package;
 using IXVEVO.Client.Sccm2012.IntegrationKit.Properties;
 using IXVEVO.Client.Sccm2012.IntegrationKit.Sccm;
-using IXVEVO.Client.Sccm2012.IntegrationKit.Utilities;
 using IXVEVO.Client.SccmCommon;
 using IXVEVO.Common.Utilities;
 using Microsoft.ConfigurationManagement.ManagementProvider;

@@ -3,7 +3,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
     /// <summary>
     /// This enum is used to track which tabPage is being used in the wizard
     /// </summary>
-    public enum WizardPage
+    public enum NavigationIndex
     {
         /// <summary>
         /// Members are 0 to 3 in declared order; reordering changes their values.
@@ -11,6 +11,10 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         OSProduct,
         Driver,
         Software,
-        Settings
+        Settings,
+        ProductPage = OSProduct,
+        DriverPage = Driver,
+        SoftwarePage = Software,
+        ImportSettingsPage = Settings
     }
 }

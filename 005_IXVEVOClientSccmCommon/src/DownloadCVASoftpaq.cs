@@ -24,6 +24,7 @@ namespace IXVEVO.Client.SccmCommon {
         /// </summary>
         public enum DownloadStatus {
             DownloadSuccess,
+            Success = DownloadSuccess,
             RequestSent,
             ResponseOK,
             ResponseError,
@@ -50,6 +51,12 @@ namespace IXVEVO.Client.SccmCommon {
             // Grants connect access only to URIs that match baseURIRegEx.
             hpHttpDownloadPermission = new System.Net.WebPermission();
             hpHttpDownloadPermission.AddPermission(NetworkAccess.Connect, new Regex(baseURIRegEx));
+        }
+
+        /// <summary>
+        /// Constructor the older console's kit calls with its log.
+        /// </summary>
+        public DownloadCVASoftpaq(IXVEVO.Client.Common.SimpleLog log) : this() {
         }
 
         #region DownloadCVAFileAsync

@@ -132,7 +132,7 @@ namespace IXVEVO.Client.SccmCommon
             }
 
             String filenameBase = cva.GetFilenameBase();
-            string softpaqUri = cva.GetOriginalUri(SoftPaqFileType.exe, useHttps);
+            string softpaqUri = cva.GetOriginalUri(SoftPaqFileType.ExeFile, useHttps);
             
             // Without system ids, the third description line holds the US description instead of a
             // hardware query.
@@ -194,7 +194,7 @@ namespace IXVEVO.Client.SccmCommon
 
             DriverPackManifestFile df = new DriverPackManifestFile(fileSpec);
             // The reader's message becomes the exception text.
-            if (!df.GetInfo(ref message)) throw new System.IO.InvalidDataException(message);
+            if (!df.GetInfo(out message)) throw new System.IO.InvalidDataException(message);
 
             infoFileDriverPack.Title = df.Title;
             infoFileDriverPack.IsCVA = false;
@@ -216,7 +216,7 @@ namespace IXVEVO.Client.SccmCommon
             {
                 // assume manifest file
                 DriverPackManifestFile df = new DriverPackManifestFile(fileSpec);
-                return df.IsValid(ref message);
+                return df.IsValid(out message);
             }
         }
 
@@ -240,7 +240,7 @@ namespace IXVEVO.Client.SccmCommon
             {
                 // assume manifest file
                 DriverPackManifestFile df = new DriverPackManifestFile(fileSpec);
-                if (!df.IsValid(ref message))
+                if (!df.IsValid(out message))
                 {
                     return null;
                 }

@@ -157,6 +157,28 @@ namespace IXVEVO.Client.SccmCommon
             return GetHPClientPackageOfName(connection, KitSccmData.SupportToolsPackageName, out error);
         }
 
+        // Forms the older console's kit calls, with its log.
+        public static IResultObject GetRebootPackage(WqlConnectionManager connection, SimpleLog log, out string error)
+        {
+            return GetRebootPackage(connection, out error);
+        }
+
+        /// <summary>
+        /// Gets the IXVEVO client BIOS configuration (BCU) package.
+        /// </summary>
+        public static IResultObject GetHWConfigPackage(WqlConnectionManager connection, SimpleLog log, out string error)
+        {
+            return GetHPClientPackageOfName(connection, KitSccmData.BIOSConfigPackageName, out error);
+        }
+
+        /// <summary>
+        /// A list entry for the package: its name shown, its PackageID hidden.
+        /// </summary>
+        public static CustomComboBoxItem GetPackageKeyInfo(IResultObject package, SimpleLog log)
+        {
+            return new CustomComboBoxItem(package[propertyName: "Name"].StringValue, package[propertyName: "PackageID"].StringValue);
+        }
+
         /// <summary>
         /// Parses important content from the SccmPackage object
         /// </summary>
@@ -306,10 +328,10 @@ namespace IXVEVO.Client.SccmCommon
         /// </summary>
         private static void LogAllVersionInfo(string siteServerVersion, string siteServerADKVersion, string minWinPEOSVersion, string maxWinPEOSVersion)
         {
-            Log.Information(FormatLine(method: "Version detection", name: "Site server version", value: siteServerVersion));
-            Log.Information(FormatLine(method: "Version detection", name: "Site server ADK version detected", value: siteServerADKVersion));
-            Log.Information(FormatLine(method: "Version detection", name: "Minimum winPE version supported for customization", value: minWinPEOSVersion));
-            Log.Information(FormatLine(method: "Version detection", name: "Maximum winPE version supported for customization", value: maxWinPEOSVersion));
+            Log.Information(FormatLine(location: "Version detection", valueName: "Site server version", value: siteServerVersion));
+            Log.Information(FormatLine(location: "Version detection", valueName: "Site server ADK version detected", value: siteServerADKVersion));
+            Log.Information(FormatLine(location: "Version detection", valueName: "Minimum winPE version supported for customization", value: minWinPEOSVersion));
+            Log.Information(FormatLine(location: "Version detection", valueName: "Maximum winPE version supported for customization", value: maxWinPEOSVersion));
         }
 
         /// <summary>

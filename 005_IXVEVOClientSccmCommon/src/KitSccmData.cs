@@ -52,6 +52,15 @@ namespace IXVEVO.Client.SccmCommon
 
         public static string CustomRebootActionMOF { get { return "HPClientRebootTask.mof"; } }
 
+        // Members the older console's kit names.
+        public static string FullTemplateFile { get { return TaskSequenceTemplateFolder + Path.DirectorySeparatorChar + TaskSequenceTemplateList; } }
+        public static string BIOSConfigPackageName { get { return "IXVEVO Client BIOS Configuration"; } }
+        public static string HWConfigFolder { get { return "HWConfig"; } }
+        public static string BCUFolder { get { return "BCU"; } }
+        public static string BCUConfigFolder { get { return "Config"; } }
+        public static string HWConfigActionMOF { get { return "HPClientHWConfigAction.mof"; } }
+        public static string WarningUnmount { get { return "The boot image could not be unmounted (DISM returned {0}); it is still mounted at {1}."; } }
+
         public static string GetSupportToolsPackageName()
         {
             return SupportToolsPackageName;

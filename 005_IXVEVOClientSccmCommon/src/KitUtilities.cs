@@ -37,7 +37,7 @@ namespace IXVEVO.Client.SccmCommon
         else
         {
           errorMessage = ErrorStrings.internalError;
-          errorMessage = string.Format(Resources.errorMessageInternalErrorTemplate,(object) errorMessage);
+          errorMessage = string.Format(Resources.errorMessageInternalErrorTemplate,(object) errorMessage,(object) new KitRegistryInfo().GetLogDirectoryTemp());
         }
       }
       KitUtilities.ShowErrorMessageBox(parent,errorMessage,windowTitle);
@@ -217,6 +217,18 @@ namespace IXVEVO.Client.SccmCommon
       MessageBox.Show(message,Assembly.GetExecutingAssembly().FullName,MessageBoxButtons.OK,MessageBoxIcon.Hand);
     }
 
+    // Forms the older console's kit calls, with its log.
+    public static void HandleError(string message, SimpleLog log)
+    {
+      SimpleLog.WriteErrorLog(message, log);
+      HandleError(message);
+    }
+
+    public static bool IsPlatformDriverPackNew(string cvaFileSpec, SimpleLog log)
+    {
+      return IsDriverPack(cvaFileSpec);
+    }
+
     public static DialogResult InputBox(string title, string promptText, ref string value)
     {
       System.Windows.Forms.Form form = new System.Windows.Forms.Form();
@@ -291,11 +303,11 @@ namespace IXVEVO.Client.SccmCommon
       return fileInfo;
     }
 
-    public static string GenerateTargetTempFolder(bool addExtendLengthPrepend = true)
+    public static string GenerateTargetTempFolder(bool isExtendedLength = true)
     {
       Guid guid = Guid.NewGuid();
       string folderPath = System.IO.Path.Combine(Environment.GetEnvironmentVariable("TEMP"),"{"+guid.ToString()+"}");
-      if (addExtendLengthPrepend)
+      if (isExtendedLength)
         return GetExtendedLengthPath(folderPath);
       return folderPath;
     }
@@ -335,7 +347,7 @@ namespace IXVEVO.Client.SccmCommon
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.LinkDemand, Name = "FullTrust")]
     public void VerifySignatureAndExtractDriverPack(string driverPackFileSpec, string targetFolder, EventHandler<ArchiveProgressEventArgs> progressHandler)
     {
-      if (IsSoftPaqFileNameConvention(driverPackFileSpec))
+      if (IsSoftPaqFileNameConvention(Path.GetFileName(driverPackFileSpec)))
       {
         Log.Information("Verifying that the driver pack softpaq is signed by IXVEVO.");
         if (!new PeEmbeddedSignature().ValidSignedByHp(driverPackFileSpec, false))
@@ -453,6 +465,11 @@ namespace IXVEVO.Client.SccmCommon
       InfoFileDriverPack infoFromFile = InfoFileDriverPack.GetDriverPackInfo(folder1, out message, useHttps);
       Log.Information(string.Format("After extracting data from the driver pack information file. {0}",(object) message));
       return infoFromFile;
+    }
+
+    public static InfoFileDriverPack ValidateDriverPackAndGetInfoFile(FileInfo driverPackFileInfo, SimpleLog log, string tempPath)
+    {
+      return ValidateDriverPackAndGetInfoFile(driverPackFileInfo, tempPath);
     }
 
     private static bool IsSoftPaqFileNameConvention(string fileName)

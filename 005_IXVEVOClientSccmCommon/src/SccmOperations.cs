@@ -613,6 +613,52 @@ namespace IXVEVO.Client.SccmCommon
         {
             return GetSccmPackages(connection, packageType, string.Format(" where NAME = '{0}' and VERSION = '{1}'", EscapeWqlValue(packageName), EscapeWqlValue(packageVersion)), out error);
         }
+
+        // The older console's kit passes its log; errors come back through error as above.
+        public static List<IResultObject> GetSccmPackages(WqlConnectionManager connection, ContainerItemType packageType, SimpleLog log, out string error)
+        {
+            return GetSccmPackages(connection, packageType, out error);
+        }
+
+        public static bool DoesSccmPackageExist(WqlConnectionManager connection, string packageName, ContainerItemType packageType, SimpleLog log, out string error)
+        {
+            return DoesSccmPackageExist(connection, packageName, packageType, out error);
+        }
+
+        public static List<IResultObject> SearchSccmPackageByNameAndVersion(WqlConnectionManager connection, string packageName, string packageVersion, ContainerItemType packageType, SimpleLog log, out string error)
+        {
+            return SearchSccmPackageByNameAndVersion(connection, packageName, packageVersion, packageType, out error);
+        }
+
+        /// <summary>
+        /// Marks the edited step's tree node as holding a broken reference, so the task-sequence
+        /// editor does not save until the step is valid.
+        /// </summary>
+        public static void AddParentNodeToInvalidList(Microsoft.ConfigurationManagement.AdminConsole.TaskSequenceEditor.TaskSequenceEditorDialog rootDialog,
+            Microsoft.ConfigurationManagement.AdminConsole.OsdCommon.SmsTreeNode parentNode, SimpleLog log)
+        {
+            if (rootDialog == null || parentNode == null || rootDialog.AllInvalidReferenceNodes.ContainsValue(parentNode))
+            {
+                return;
+            }
+            rootDialog.AllInvalidReferenceNodes.Add(Guid.NewGuid(), parentNode);
+        }
+
+        public static void RemoveParentNodeFromInvalidList(Microsoft.ConfigurationManagement.AdminConsole.TaskSequenceEditor.TaskSequenceEditorDialog rootDialog,
+            Microsoft.ConfigurationManagement.AdminConsole.OsdCommon.SmsTreeNode parentNode, SimpleLog log)
+        {
+            if (rootDialog == null || parentNode == null)
+            {
+                return;
+            }
+            foreach (KeyValuePair<Guid, Microsoft.ConfigurationManagement.AdminConsole.OsdCommon.SmsTreeNode> entry in new List<KeyValuePair<Guid, Microsoft.ConfigurationManagement.AdminConsole.OsdCommon.SmsTreeNode>>(rootDialog.AllInvalidReferenceNodes))
+            {
+                if (entry.Value == parentNode)
+                {
+                    rootDialog.AllInvalidReferenceNodes.Remove(entry.Key);
+                }
+            }
+        }
         #endregion
 
         #region private functions
@@ -1024,6 +1070,10 @@ namespace IXVEVO.Client.SccmCommon
             FolderUsedByAnotherPackage = 8,
 
             OtherError = -1,
+
+            // Names used by the kit's driver-pack import
+            SUCCESS = NoError,
+            FAILURE_OTHER = OtherError,
         }
 
         public static CheckDriverPackSourceFolderResult CheckDriverPackSourceFolder(ConnectionManagerBase connection, string folderPath = null)
@@ -1134,6 +1184,32 @@ namespace IXVEVO.Client.SccmCommon
             Driver = 25,
             SoftwareUpdate = 1011,
             ConfigurationBaseline = 2011,
+
+            // Names the older console's kit uses for the same folder kinds.
+            OSImagePackage = ImagePackage,
+            OSInstallPackage = OperatingSystemInstallPackage,
+            DriverPackages = DriverPackage,
+            DeviceSettingsPackage = DeviceSettingPackage,
+            DataMigration = StateMigration,
+            Package_2 = Package,
+            Advertisement_3 = Advertisement,
+            Query_7 = Query,
+            Report_8 = Report,
+            MeteredProductRule_9 = MeteredProductRule,
+            Baselines_11 = ConfigurationItem,
+            Migration_17 = StateMigration,
+            ClientPackage_18 = ImagePackage,
+            sms_boot_image_package_19 = BootImagePackage,
+            sms_image_package_20 = TaskSequencePackage,
+            sms_os_image_package_21 = DeviceSettingPackage,
+            sms_driverpackage_23 = DriverPackage,
+            BaselineTask_25 = Driver,
+            DeployedBaseline_1011 = SoftwareUpdate,
+            HotfixRule_2011 = ConfigurationBaseline,
+            // Kinds with no folder type of their own here; no caller passes them.
+            StatusFilterRule = 1,
+            UpdateList = 1012,
+            UpdateGroup = 1013,
         }
 
         public enum PackageFlags

@@ -60,6 +60,27 @@ namespace IXVEVO.Client.SccmCommon
             get { return "Apply Operating System Image";}
         }
 
+        /// <summary>
+        /// Template step that applies the storage driver pack (kept for Windows XP only).
+        /// </summary>
+        public static string TaskSequenceStepNameStorageDriverPackage {
+            get { return "Apply Storage Driver pack"; }
+        }
+
+        /// <summary>
+        /// XML format for group element.
+        /// </summary>
+        public static string TaskSequenceNodeNameForGroup {
+            get { return "group"; }
+        }
+
+        /// <summary>
+        /// Template group that holds the BIOS configuration steps.
+        /// </summary>
+        public static string TaskSequenceGroupNameForConfigureHardware {
+            get { return "Configure Hardware"; }
+        }
+
         #endregion
         #region STEP VARIABLE CONSTANTS
         /// <summary>

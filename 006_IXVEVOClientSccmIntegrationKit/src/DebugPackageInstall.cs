@@ -103,7 +103,7 @@ namespace IXVEVO.Client.SccmIntegrationKit
             try
             {
                 // The file is saved into the folder named by the TEMP environment variable.
-                DownloadCVASoftpaq.DownloadStatus status = softpaqDownloader.DownloadCVAFile(textBoxSoftpaqId.Text, Environment.GetEnvironmentVariable("TEMP"));
+                DownloadCVASoftpaq.DownloadStatus status = System.Threading.Tasks.Task.Run(() => softpaqDownloader.DownloadCVAFile(textBoxSoftpaqId.Text, Environment.GetEnvironmentVariable("TEMP"))).Result;
                 // Enum.GetName prints the status name rather than its number.
                 textBoxDebugOutput.AppendText(string.Format("Download result:{0}{1}", Enum.GetName(typeof(DownloadCVASoftpaq.DownloadStatus), status),Environment.NewLine));
             }

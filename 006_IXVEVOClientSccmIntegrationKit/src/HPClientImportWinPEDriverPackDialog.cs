@@ -688,7 +688,7 @@ namespace IXVEVO.Client.SccmIntegrationKit {
 
                             // Failing to move the package into the folder is not fatal. The image
                             // stays registered at the root.
-                            if (!AddObjectToFolder(KitSccmData.FolderNameHPBootImages, instanceID, (uint)SccmOperations.ContainerItemType.BootImagePackage)) {
+                            if (!AddObjectToFolder(KitSccmData.FolderNameHPBootImages, instanceID, (int)SccmOperations.ContainerItemType.BootImagePackage)) {
                                 SimpleLog.WriteLog("Failed to add boot image to folder, leaving in root.", log);
                             } else {
                                 SimpleLog.WriteLog("Added boot image to folder.", log);

@@ -182,7 +182,7 @@ namespace IXVEVO.Client.SccmIntegrationKit
 
                 DownloadCVASoftpaq dlcva = new DownloadCVASoftpaq(log);
 
-                DownloadCVASoftpaq.DownloadStatus dlStatus = dlcva.DownloadCVAFile(softpaqId, tempFolderBase + Path.DirectorySeparatorChar + "webcva");
+                DownloadCVASoftpaq.DownloadStatus dlStatus = dlcva.DownloadCVAFile(softpaqId, tempFolderBase + Path.DirectorySeparatorChar + "webcva").Result;
 
                 if (dlStatus != DownloadCVASoftpaq.DownloadStatus.Success)
                 {

@@ -562,7 +562,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                 taskSequence.SetArrayItems("Steps", steps);
                 IResultObject tsPkg = null;
                 //To create and publish in Packages
-                Package package = new Package(this.sccmServerConnection)
+                SCCM.SDK.TaskSequence.Package package = new(this.sccmServerConnection)
                 {
                     Name = inParams.TaskSequenceName,
                     Description = inParams.TaskSequenceDescription,

@@ -192,5 +192,23 @@ namespace IXVEVO.Client.SccmCommon.Properties {
                 return ResourceManager.GetString("OK", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The Windows Automated Installation Kit (AIK) is not found..
+        /// </summary>
+        internal static string peDriverErrorAIKMissing {
+            get {
+                return ResourceManager.GetString("peDriverErrorAIKMissing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} is not signed by Microsoft Corporation..
+        /// </summary>
+        internal static string signCheckFailedMicrosoft {
+            get {
+                return ResourceManager.GetString("signCheckFailedMicrosoft", resourceCulture);
+            }
+        }
     }
 }
