@@ -7,10 +7,14 @@ cd "$(dirname "$0")"
 ROOT=$PWD
 export KIT_SCRATCH=$ROOT/scratch
 export MONO_IOMAP=all
+export PATH=$ROOT/bin:$PATH  # the programs the kit runs by name (mofcomp.exe, stubs/mofcomp)
 export MONO_REGISTRY_PATH=$KIT_SCRATCH/registry
 export HOME=$KIT_SCRATCH/home
 export TEMP=$KIT_SCRATCH/tmp TMP=$KIT_SCRATCH/tmp
-mkdir -p "$MONO_REGISTRY_PATH" "$HOME" "$TEMP"
+mkdir -p "$MONO_REGISTRY_PATH" "$HOME" "$TEMP" "$KIT_SCRATCH/share/SITESRV"
+# The kit builds the site's shares as \\SITESRV\SMS_ABC\...; under MONO_IOMAP that is /SITESRV/SMS_ABC/...:
+# a link there keeps the share's files below the scratch folder.
+[ -L /SITESRV ] || [ -e /SITESRV ] || ln -s "$KIT_SCRATCH/share/SITESRV" /SITESRV
 cd "$KIT_SCRATCH"
 if [ -z "$DISPLAY" ]; then
   exec xvfb-run -a mono "$ROOT/bin/ConsoleHost.exe" "$@"

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml.Linq;
 
 namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
@@ -216,24 +217,39 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         private IEnumerable<WqlResultObject> Objects(string objectClass)
             => objects.Where(o => o.Class.Equals(objectClass, StringComparison.OrdinalIgnoreCase));
 
+        /// <summary>The object path: Class.Key="value"[,Key2=2] (quotes and backslashes escaped with \\).</summary>
         private static string PathOf(WqlResultObject o, string[] keyNames)
-            => o.Class + "." + string.Join(",", keyNames.Select(k => k + "=" + (o.GetValue(k) is int i ? i.ToString(CultureInfo.InvariantCulture) : "\"" + Format(o.GetValue(k)) + "\"")));
+            => o.Class + "." + string.Join(",", keyNames.Select(k => k + "=" + (o.GetValue(k) is int i
+                ? i.ToString(CultureInfo.InvariantCulture)
+                : "\"" + Format(o.GetValue(k))?.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"")));
 
         /// <summary>Finds a stored object by path: [\\server\root\sms\site_XXX:]Class.Key="value"[,Key2='value'].</summary>
         private WqlResultObject FindByPath(string path)
         {
             if (path == null)
                 return null;
-            int colon = path.IndexOf(':');
-            if (colon >= 0 && colon < path.IndexOf('.'))
-                path = path.Substring(colon + 1);
+            if (path.StartsWith(@"\\", StringComparison.Ordinal) && path.IndexOf(':') > 0)
+                path = path.Substring(path.IndexOf(':') + 1);
             int dot = path.IndexOf('.');
-            if (dot < 0)
+            var pairs = new List<KeyValuePair<string, string>>();
+            for (int i = dot + 1; dot > 0 && i < path.Length; i++)
+            {
+                int equals = path.IndexOf('=', i);
+                if (equals < 0)
+                    break;
+                string key = path.Substring(i, equals - i).Trim();
+                var value = new StringBuilder();
+                i = equals + 1;
+                char quote = i < path.Length && (path[i] == '"' || path[i] == '\'') ? path[i++] : ',';
+                for (; i < path.Length && path[i] != quote; i++)
+                    value.Append(path[i] == '\\' && quote != ',' && i + 1 < path.Length ? path[++i] : path[i]);
+                if (quote != ',')
+                    i++;
+                pairs.Add(new KeyValuePair<string, string>(key, value.ToString()));
+            }
+            if (pairs.Count == 0)
                 throw new SmsQueryException("Invalid object path: " + path, 0, 0x8004103A);
-            var pairs = path.Substring(dot + 1).Split(',').Select(p => p.Split(new[] { '=' }, 2)).ToList();
-            if (pairs.Any(p => p.Length != 2))
-                throw new SmsQueryException("Invalid object path: " + path, 0, 0x8004103A);
-            return Objects(path.Substring(0, dot)).FirstOrDefault(o => pairs.All(p => SameValue(o.GetValue(p[0].Trim()), p[1].Trim().Trim('"', '\''))));
+            return Objects(path.Substring(0, dot)).FirstOrDefault(o => pairs.All(p => SameValue(o.GetValue(p.Key), p.Value)));
         }
 
         private static bool IsSet(object value) => value != null && !"".Equals(value) && !0.Equals(value);

@@ -82,7 +82,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider
     {
         public SmsException(string message) : base(message) { }
 
-        public virtual string Details => Message;
+        public string Details => Message;
     }
 
     /// <summary>
@@ -100,6 +100,6 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider
 
         public long ExtendStatusErrorCode { get; }
 
-        public virtual uint ErrorCode { get; }
+        public uint ErrorCode { get; }
     }
 }

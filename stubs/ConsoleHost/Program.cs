@@ -22,7 +22,7 @@ namespace ConsoleHost
     {
         private const string Usage = "usage: ./start.sh <full name of a hosted class> [form data]\n"
             + "       ./start.sh <full name of a task-sequence editor page> [Property=Value ...]   (the step to edit; none = a new step)\n"
-            + "       ./start.sh <full name of a class>.<public static method> [string arguments]   (the installer's calls)";
+            + "       ./start.sh <full name of a class>.<public static method> [string arguments] [+ <class>.<method> [arguments] ...]   (the installer's calls, in turn on the same site)";
 
         [STAThread]
         private static int Main(string[] args)
@@ -62,9 +62,20 @@ namespace ConsoleHost
                 Application.EnableVisualStyles();
                 if (method != null)
                 {
-                    object result = method.Invoke(null, args.Skip(1).ToArray<object>());
-                    Console.WriteLine(args[0] + " returned " + result);
-                    exitCode = result is int code ? code : 0;
+                    for (int start = 0, end; start < args.Length; start = end + 1)
+                    {
+                        end = Array.IndexOf(args, "+", start);
+                        if (end < 0)
+                            end = args.Length;
+                        int dot = args[start].LastIndexOf('.');
+                        MethodInfo call = start == 0 ? method : dot <= 0 ? null
+                            : FindType(bin, args[start].Substring(0, dot))?.GetMethod(args[start].Substring(dot + 1), BindingFlags.Public | BindingFlags.Static);
+                        if (call == null)
+                            throw new ArgumentException(args[start] + " is not a public static method of the kit.\n" + Usage);
+                        object result = call.Invoke(null, args.Skip(start + 1).Take(end - start - 1).ToArray<object>());
+                        Console.WriteLine(args[start] + " returned " + result);
+                        exitCode = result is int code ? code : 0;
+                    }
                 }
                 else if (typeof(SmsCustomDialog).IsAssignableFrom(type))
                 {
