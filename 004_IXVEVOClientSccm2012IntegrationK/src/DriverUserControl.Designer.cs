@@ -70,7 +70,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             this.tableLayoutPanelDriver.RowStyles.Add(new System.Windows.Forms.RowStyle());
             this.tableLayoutPanelDriver.RowStyles.Add(new System.Windows.Forms.RowStyle());
             this.tableLayoutPanelDriver.RowStyles.Add(new System.Windows.Forms.RowStyle());
-            this.tableLayoutPanelDriver.Size = new System.Drawing.Size(750, 513);
+            this.tableLayoutPanelDriver.Size = new System.Drawing.Size(764, 545);
             this.tableLayoutPanelDriver.TabIndex = 0;
             // 
             // progressLabelDriver
@@ -230,9 +230,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.tableLayoutPanelDriver);
-            this.Dock = System.Windows.Forms.DockStyle.Fill;
             this.Name = "DriverUserControl";
-            this.Size = new System.Drawing.Size(750, 513);
+            this.Size = new System.Drawing.Size(764, 545);
             this.tableLayoutPanelDriver.ResumeLayout(false);
             this.tableLayoutPanelDriver.PerformLayout();
             this.groupBoxDriverPackage.ResumeLayout(false);

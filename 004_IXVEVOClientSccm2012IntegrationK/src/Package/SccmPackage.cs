@@ -841,11 +841,11 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Package
             {
                 // For server SRV1 and site ABC the path is \\SRV1\SMS_ABC\ followed by the
                 // deployment or the plain package path.
-                targetPath = @"\\" + server + Path.DirectorySeparatorChar + siteName + Path.DirectorySeparatorChar + DeploymentPackagePath;
+                targetPath = new string(Path.DirectorySeparatorChar, 2) + server + Path.DirectorySeparatorChar + siteName + Path.DirectorySeparatorChar + DeploymentPackagePath;
             }
             else
             {
-                targetPath = @"\\" + server + Path.DirectorySeparatorChar + siteName + Path.DirectorySeparatorChar + PackagePath;
+                targetPath = new string(Path.DirectorySeparatorChar, 2) + server + Path.DirectorySeparatorChar + siteName + Path.DirectorySeparatorChar + PackagePath;
             }
 
             return targetPath;

@@ -43,8 +43,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Sccm
         public List<BatchFileArgs> BatchFiles { get; } = new List<BatchFileArgs>();
 
         /// <summary>
-        /// Processes the SoftPaqs, recording each one's Status and Errors. With infOnly the driver
-        /// folders the CVA names for targetOS are recorded in InfPaths; with softwareMode each
+        /// Processes the SoftPaqs, recording each one's Status and Errors. With infOnly only the driver
+        /// folders the CVA names for targetOS are extracted, and recorded in InfPaths; with softwareMode each
         /// SoftPaq keeps its CVA beside it and gets an entry in BatchFiles. Returns SUCCESS when all
         /// succeeded, DOWNLOAD_PARTIAL_SUCCESS when some did, else DOWNLOAD_FAILED; without
         /// continueOnError it stops at the first failure.
@@ -91,7 +91,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Sccm
             {
                 return DownloadImportStatus.DownloadFailed;
             }
-            if (softpaq.SHA256.Length > 0 && !string.Equals(softpaq.SHA256, CryptographyHelper.GetSHA256Hash(exeFile), StringComparison.OrdinalIgnoreCase))
+            if (!string.IsNullOrEmpty(softpaq.SHA256) && !string.Equals(softpaq.SHA256, CryptographyHelper.GetSHA256Hash(exeFile), StringComparison.OrdinalIgnoreCase))
             {
                 softpaq.Errors.Add($"The SHA-256 of {exeFile} does not match the catalog.");
                 return DownloadImportStatus.DownloadFailed;
@@ -103,21 +103,28 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Sccm
             }
 
             string target = useSPInfoAsLoc ? Path.Combine(extractFolder, softpaq.Category, softpaq.Id) : Path.Combine(extractFolder, softpaq.Id);
-            if (!new CompressedFileHelper().ExtractAll(exeFile, target))
-            {
-                softpaq.Errors.Add($"Cannot extract {exeFile}.");
-                return DownloadImportStatus.ExtractFailed;
-            }
-
             CvaFile cva = new CvaFile(cvaFile);
+            string[] infFolders = null;
             if (infOnly)
             {
-                string[] infFolders = cva.GetInfPathList(targetOS ?? new string[0]);
+                // Only the driver folders of the target OS are extracted, so only its drivers are imported.
+                infFolders = cva.GetInfPathList(targetOS ?? new string[0]);
                 if (infFolders == null)
                 {
                     softpaq.Errors.Add($"{softpaq.Id} has no driver folder for {string.Join(", ", targetOS ?? new string[0])}.");
                     return DownloadImportStatus.ExtractFailed;
                 }
+            }
+            bool extracted = infFolders == null || Array.Exists(infFolders, f => f.Trim() == "\\")
+                ? new CompressedFileHelper().ExtractAll(exeFile, target)
+                : CompressedFileHelper.ExtractAllFromListOfPaths(exeFile, infFolders, target, true);
+            if (!extracted)
+            {
+                softpaq.Errors.Add($"Cannot extract {exeFile}.");
+                return DownloadImportStatus.ExtractFailed;
+            }
+            if (infOnly)
+            {
                 foreach (string infFolder in infFolders)
                 {
                     InfPaths.Add(new KeyValuePair<string, string>(Path.Combine(target, infFolder.Trim('\\', '/').Replace('\\', Path.DirectorySeparatorChar)), softpaq.Id));
