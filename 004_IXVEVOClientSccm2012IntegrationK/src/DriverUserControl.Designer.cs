@@ -218,6 +218,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             // 
             // errorProviderDriver
             // 
+            this.errorProviderDriver.BlinkStyle = System.Windows.Forms.ErrorBlinkStyle.NeverBlink;
             this.errorProviderDriver.ContainerControl = this;
             // 
             // BackgroundWorkerDriverList
