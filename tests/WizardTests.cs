@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using IXVEVO.Client.Catalog;
 using IXVEVO.Client.CommonControls;
 using IXVEVO.Client.Sccm2012.IntegrationKit;
@@ -116,6 +118,94 @@ namespace IXVEVO.Tests
             Assert.Equal("AB12", packs["8a1f"].Single().SHA256);
             Assert.Equal("sp92", packs["8b3c"].Single().Id);
             Assert.Throws<InvalidOperationException>(() => provider.GetDriverList("W11", new List<string> { "8c55" }));
+        }
+
+        [Fact]
+        public void Catalog_IsReadOnlyFromAnUntamperedArchiveSignedByTheVendor()
+        {
+            string server = Path.Combine(dir, "server");
+            string script = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(WizardTests).Assembly.Location), "..", "stubs", "DownloadServer", "make-catalog.sh"));
+            Process make = Process.Start(new ProcessStartInfo("bash", $"\"{script}\" \"{server}\" \"{Path.Combine(dir, "keys")}\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            string archive = make.StandardOutput.ReadToEnd().Trim();
+            make.WaitForExit();
+            new Signing(Path.Combine(dir, "keys")).Trust();
+            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+            {
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "ixvevo-registry-" + Process.GetCurrentProcess().Id));
+            }
+            const string kit = @"SOFTWARE\IXVEVO\Client\ConfigMgr Integration Kit";
+            bool kitKeyExisted = Registry.LocalMachine.OpenSubKey(kit) != null;
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(kit))
+            {
+                key.SetValue("DriverPackCatalogLocation", archive);
+            }
+            try
+            {
+                var provider = new Provider(CatalogType.HPClientDriver, OSDWorkflow.DownloadAndImportDriverPack);
+
+                provider.InitCatalog();
+                Assert.Equal(2, provider.GetOSList(false).Count);
+                Assert.StartsWith(new Uri(server).ToString(), provider.GetDriverList("W11_23H2_x64", new List<string> { "8a1f" })["8a1f"].Single().Url);
+
+                byte[] bytes = File.ReadAllBytes(archive);
+                bytes[bytes.Length - 10] ^= 1;
+                File.WriteAllBytes(archive, bytes);
+                Assert.Contains("not signed", Assert.Throws<InvalidOperationException>(() => provider.InitCatalog()).Message);
+            }
+            finally
+            {
+                // Other tests read this key's settings: leave it as it was.
+                if (kitKeyExisted)
+                {
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(kit, true))
+                        key.DeleteValue("DriverPackCatalogLocation");
+                }
+                else
+                {
+                    Registry.LocalMachine.DeleteSubKeyTree(kit, false);
+                }
+            }
+        }
+
+        [Fact]
+        public void ProductFilter_NarrowsTheAvailableProductsAndRefusesAnUnmatchableFilter()
+        {
+            Provider provider = LoadCatalog(OSDWorkflow.CreateDriverPack);
+            var model = new ProductDataModel(provider);
+            var page = new ProductUserControl(model);
+            var filter = Field<StringFilter>(page, "stringFilterProductName");
+            var products = Field<DoubleListBox>(page, "doubleListBoxProduct");
+            page.GetType().GetField("platforms", BindingFlags.Instance | BindingFlags.NonPublic)
+                .SetValue(page, model.GetPlatformList(provider.GetOSList(false)[0]));
+            Call(page, "SetUserControlEventHandlers");
+
+            filter.Text = "book";
+            Assert.Equal(new[] { "EliteBook 840 G9", "ProBook 450 G10" }, products.LeftBoxItems.Cast<object>().Select(i => i.ToString()));
+            filter.Text = "elite";
+            Assert.Equal(new[] { "EliteBook 840 G9" }, products.LeftBoxItems.Cast<object>().Select(i => i.ToString()));
+            Assert.False(ImportDriverPackCommon.IsFilterStringValid("G9 ("));
+        }
+
+        [Fact]
+        public void SoftwareFilters_TickBiosFirmwareAndRequiredSoftwareButNotDockFirmware()
+        {
+            Provider provider = LoadCatalog(OSDWorkflow.CreateDriverPack);
+            var model = new ProductDataModel(provider);
+            model.InitProductCollection(model.GetPlatformList(provider.GetOSList(false)[0]).Take(1).ToList());
+            var page = new SoftwareUserControl(model);
+            var list = Field<ListView>(page, "listViewSoftware");
+            var filters = Field<SoftwareFilterUserControl>(page, "softwareFilterUserControl");
+            page.Applysetting(new List<object> { new SoftwarePageSetting(), 0 });
+            Call(page, "LoadSoftwareList");
+            Call(page, "PopulateSoftwareList");
+            Func<string[]> ticked = () => list.Items.Cast<ListViewItem>().Where(i => i.Checked).Select(i => i.Text).ToArray();
+
+            Assert.Equal(new[] { "System BIOS", "Thunderbolt Firmware", "Notifications" }, ticked());
+
+            filters.CheckBoxBiosFw.Checked = false;
+            Assert.Equal(new[] { "Notifications" }, ticked());
+            filters.CheckBoxSelectDeselect.Checked = true;
+            Assert.Equal(5, ticked().Length);
         }
 
         [Fact]

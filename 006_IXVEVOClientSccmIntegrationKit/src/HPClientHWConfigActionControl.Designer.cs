@@ -115,7 +115,6 @@ namespace IXVEVO.Client.SccmIntegrationKit
             this.configFileDropdown.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.configFileDropdown.FormattingEnabled = true;
-            this.configFileDropdown.ItemHeight = 13;
             this.configFileDropdown.Location = new System.Drawing.Point(132, 251);
             this.configFileDropdown.MaxDropDownItems = 99;
             this.configFileDropdown.Name = "configFileDropdown";
@@ -138,7 +137,6 @@ namespace IXVEVO.Client.SccmIntegrationKit
             this.configType.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.configType.FormattingEnabled = true;
-            this.configType.ItemHeight = 13;
             this.configType.Location = new System.Drawing.Point(132, 185);
             this.configType.MaxDropDownItems = 99;
             this.configType.Name = "configType";

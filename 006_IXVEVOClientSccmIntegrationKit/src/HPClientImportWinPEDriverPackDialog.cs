@@ -595,7 +595,7 @@ namespace IXVEVO.Client.SccmIntegrationKit {
 
                         // Copy Compressed Image to Server
                         string UNCPath =
-                            @"\\" + connectedServerName + Path.DirectorySeparatorChar
+                            new string(Path.DirectorySeparatorChar, 2) + connectedServerName + Path.DirectorySeparatorChar
                             + sccmSiteName + Path.DirectorySeparatorChar
                             + KitSccmData.UNCBootImagePath + Path.DirectorySeparatorChar
                             + arch;

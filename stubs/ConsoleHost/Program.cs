@@ -114,7 +114,7 @@ namespace ConsoleHost
             return null;
         }
 
-        /// <summary>The machine settings the kit reads: install folder, debug logging, console log folders, catalog location.</summary>
+        /// <summary>The machine settings the kit reads: install folder, debug logging, console log folders, catalog location, deployment kit.</summary>
         private static void SeedRegistry(string root, string scratch)
         {
             string logs = Path.Combine(scratch, "logs");
@@ -135,6 +135,9 @@ namespace ConsoleHost
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\" + console + @"\AdminUI"))
                     key.SetValue("AdminUILog", logs);
             }
+            // The deployment kit (AIK 6.1) whose image tools the kit runs: stubs/ImageTools, laid out in bin/WAIK.
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\ComponentStudio\6.1.7600.16385"))
+                key.SetValue("ServicingPath", Path.Combine(root, "bin", "WAIK", "Tools", "Servicing"));
         }
 
         /// <summary>As the console: form data, page data with the connection, Initialize, then show.</summary>

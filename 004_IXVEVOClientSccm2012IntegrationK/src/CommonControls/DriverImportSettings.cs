@@ -38,7 +38,7 @@ namespace IXVEVO.Client.CommonControls
             AddRow("Software package share:", textBoxSoftwarePackageShare);
             AddRow(IXVEVO.Client.Sccm2012.IntegrationKit.Properties.CreateBootImageStrings.bootImageShareLabel, textBoxBootImageShare);
             checkedListBoxDistributionPoints.CheckOnClick = true;
-            checkedListBoxDistributionPoints.Height = 80;
+            checkedListBoxDistributionPoints.Height = 64;
             AddRow("Distribution points:", checkedListBoxDistributionPoints);
             checkBoxContinueOnErrors.Text = IXVEVO.Client.Sccm2012.IntegrationKit.Properties.DownloadImportDriverPackStrings.driverPackListContinueOnErrors;
             checkBoxContinueOnErrors.AutoSize = true;
@@ -50,6 +50,14 @@ namespace IXVEVO.Client.CommonControls
             buttonSave.Click += (s, e) => SaveUserSettings();
             AddRow(string.Empty, buttonSave);
             Controls.Add(layout);
+        }
+
+        /// <summary>
+        /// The block keeps the size its host gives it.
+        /// </summary>
+        public override System.Drawing.Size GetPreferredSize(System.Drawing.Size proposedSize)
+        {
+            return Size;
         }
 
         private void AddRow(string labelText, Control control)

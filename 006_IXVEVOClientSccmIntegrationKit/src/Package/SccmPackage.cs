@@ -944,11 +944,11 @@ namespace IXVEVO.Client.SccmIntegrationKit.Package
 
             if (IsDeploymentPackage)
             {
-                targetDirectory = @"\\" + serverName + Path.DirectorySeparatorChar + nameSpace + Path.DirectorySeparatorChar + KitSccmData.DeploymentPackagePath;
+                targetDirectory = new string(Path.DirectorySeparatorChar, 2) + serverName + Path.DirectorySeparatorChar + nameSpace + Path.DirectorySeparatorChar + KitSccmData.DeploymentPackagePath;
             }
             else
             {
-                targetDirectory = @"\\" + serverName + Path.DirectorySeparatorChar + nameSpace + Path.DirectorySeparatorChar + KitSccmData.PackagePath;
+                targetDirectory = new string(Path.DirectorySeparatorChar, 2) + serverName + Path.DirectorySeparatorChar + nameSpace + Path.DirectorySeparatorChar + KitSccmData.PackagePath;
             }
 
             return targetDirectory;
