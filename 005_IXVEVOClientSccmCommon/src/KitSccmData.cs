@@ -71,7 +71,7 @@ namespace IXVEVO.Client.SccmCommon
         /// </summary>
         public static string FullUNCDriverSourcePath(string serverName, string siteCode)
         {
-            return @"\\" + serverName + Path.DirectorySeparatorChar + "SMS_" + siteCode + Path.DirectorySeparatorChar + UNCDriverSourcePath;
+            return new string(Path.DirectorySeparatorChar, 2) + serverName + Path.DirectorySeparatorChar + "SMS_" + siteCode + Path.DirectorySeparatorChar + UNCDriverSourcePath;
         }
 
         public static string UNCDriverSourcePath
@@ -86,7 +86,7 @@ namespace IXVEVO.Client.SccmCommon
 
         public static string FullUNCDriverPackageBasePath(string serverName, string siteCode)
         {
-            return @"\\" + serverName + Path.DirectorySeparatorChar + "SMS_" + siteCode + Path.DirectorySeparatorChar + UNCDriverPackagePath;
+            return new string(Path.DirectorySeparatorChar, 2) + serverName + Path.DirectorySeparatorChar + "SMS_" + siteCode + Path.DirectorySeparatorChar + UNCDriverPackagePath;
         }
 
         public static string UNCSoftwarePackagePath
@@ -96,7 +96,7 @@ namespace IXVEVO.Client.SccmCommon
 
         public static string FullUNCSoftwarePackageBasePath(string serverName, string siteCode)
         {
-            return @"\\" + serverName + Path.DirectorySeparatorChar + "SMS_" + siteCode + Path.DirectorySeparatorChar + UNCSoftwarePackagePath;
+            return new string(Path.DirectorySeparatorChar, 2) + serverName + Path.DirectorySeparatorChar + "SMS_" + siteCode + Path.DirectorySeparatorChar + UNCSoftwarePackagePath;
         }
 
         public static string UNCBootImagePath
@@ -106,7 +106,7 @@ namespace IXVEVO.Client.SccmCommon
 
         public static string FullUNCBootImageBasePath(string serverName, string siteCode)
         {
-            return @"\\" + serverName + Path.DirectorySeparatorChar + "SMS_" + siteCode + Path.DirectorySeparatorChar + UNCBootImagePath;
+            return new string(Path.DirectorySeparatorChar, 2) + serverName + Path.DirectorySeparatorChar + "SMS_" + siteCode + Path.DirectorySeparatorChar + UNCBootImagePath;
         }
 
         public static string PackagePath

@@ -330,7 +330,8 @@ namespace IXVEVO.Client.SccmCommon
 
     public static string GetExtendedLengthPath(string path)
     {
-      if (string.IsNullOrEmpty(path) || path.StartsWith("\\\\?\\") || path.StartsWith("\\\\?\\UNC\\"))
+      // The \\?\ long-path form exists on Windows only; elsewhere a path is used as it is.
+      if (string.IsNullOrEmpty(path) || Path.DirectorySeparatorChar != '\\' || path.StartsWith("\\\\?\\") || path.StartsWith("\\\\?\\UNC\\"))
         return path;
       if (path.StartsWith("\\\\"))
         return path.Replace("\\\\","\\\\?\\UNC\\");

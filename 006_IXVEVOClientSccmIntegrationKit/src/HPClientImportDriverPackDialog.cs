@@ -219,7 +219,7 @@ namespace IXVEVO.Client.SccmIntegrationKit
                 // Builds the share path as \\server\SMS_<site code>\<driver package path>\<softpaq
                 // id>, so the same softpaq always lands in the same folder and a re-import copies
                 // over it.
-                string output_net_path = "\\\\" + serverName + Path.DirectorySeparatorChar + fullSiteNameFmt +
+                string output_net_path = new string(Path.DirectorySeparatorChar, 2) + serverName + Path.DirectorySeparatorChar + fullSiteNameFmt +
                     Path.DirectorySeparatorChar + KitSccmData.UNCDriverPackagePath +
                     Path.DirectorySeparatorChar + generated_softpaq_id;
                 SimpleLog.WriteLog("Target path on server:" + output_net_path, this.log);

@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using IXVEVO.Client.SccmIntegrationKit;
+using Microsoft.ConfigurationManagement.AdminConsole;
+using Microsoft.ConfigurationManagement.ManagementProvider;
+using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
+using Microsoft.Win32;
+using Xunit;
+
+namespace IXVEVO.Tests
+{
+    /// <summary>
+    /// The older console's kit (006), each dialog run the way the console runs it against a site
+    /// made for the test: J7 (a task sequence from the signed template) and J8 (a driver-pack
+    /// SoftPaq imported as a driver package). The samples come from 006's Samples/make-samples.sh.
+    /// </summary>
+    public class OlderConsoleTests : IDisposable
+    {
+        private const string ImagePackageId = "ABC00010";
+        private const string SupportToolsPackageId = "ABC00011";
+
+        private static readonly string Samples = Path.GetFullPath(Path.Combine(
+            Path.GetDirectoryName(typeof(OlderConsoleTests).Assembly.Location), "..", "006_IXVEVOClientSccmIntegrationKit", "Samples", "make-samples.sh"));
+
+        private readonly string scratch = Path.Combine(Path.GetTempPath(), "ixvevo006" + Guid.NewGuid().ToString("N"));
+        private readonly List<string> messages = new List<string>();
+        private WqlConnectionManager connection;
+        private DialogResult answer = DialogResult.Yes;
+
+        public OlderConsoleTests()
+        {
+            Directory.CreateDirectory(scratch);
+            Run("bash", Samples, Install, scratch, Path.Combine(scratch, "keys"));
+            new Signing(Path.Combine(scratch, "keys")).Trust();
+
+            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+            {
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "ixvevo-registry-" + Process.GetCurrentProcess().Id));
+            }
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\SMS\Deployment\IXVEVO\Client"))
+            {
+                key.SetValue("InstallationDirectory", Install);
+            }
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\ConfigMgr\AdminUI"))
+            {
+                key.SetValue("AdminUILog", Path.Combine(scratch, "logs"));
+            }
+        }
+
+        private string Install => Path.Combine(scratch, "install");
+
+        /// <summary>
+        /// The site the dialogs work on. The driver-package share (\\server\SMS_ABC\...) lands
+        /// below scratch when the server name is that folder written with backslashes.
+        /// </summary>
+        private void MakeSite(string server)
+        {
+            string siteFile = Path.Combine(scratch, "site.xml");
+            File.WriteAllText(siteFile, "<site server='" + server + "' code='ABC'>"
+                + "<SMS_ImagePackage><PackageID>" + ImagePackageId + "</PackageID><Name>Windows XP image</Name><PkgFlags type='int'>0</PkgFlags></SMS_ImagePackage>"
+                + "<SMS_Package><PackageID>" + SupportToolsPackageId + "</PackageID><Name>IXVEVO Client Support Tools</Name><PkgFlags type='int'>0</PkgFlags></SMS_Package>"
+                + "<SMS_Package><PackageID>ABC00012</PackageID><Name>IXVEVO Client BIOS Configuration</Name><PkgFlags type='int'>0</PkgFlags></SMS_Package>"
+                + "</site>");
+            connection = InMemorySite.Load(siteFile).Connect();
+        }
+
+        private string Template => Path.Combine(Install, "templates", "WELTETRATaskSequenceTemplates.xml");
+
+        public void Dispose()
+        {
+            Directory.Delete(scratch, true);
+        }
+
+        [Fact]
+        public void CreateTaskSequence_FromSignedTemplate_HoldsChosenImageAndAccount()
+        {
+            MakeSite("SITESRV");
+            HPClientCreateTaskSequenceDialog dialog = Open<HPClientCreateTaskSequenceDialog>("Windows XP");
+            Pump(() => Field<Button>(dialog, "createButton").Enabled);
+
+            Field<TextBox>(dialog, "taskSequenceName").Text = "Deploy XP";
+            Field<TextBox>(dialog, "accountName").Text = @"CONTOSO\deploy";
+            Field<TextBox>(dialog, "passwordBox").Text = "secret";
+            Field<TextBox>(dialog, "password2Box").Text = "secret";
+            Field<ComboBox>(dialog, "packageSelection").SelectedIndex = 1;
+            Field<CheckedListBox>(dialog, "hwConfigCheckListBox").SetItemChecked(0, true);
+            Field<Button>(dialog, "createButton").PerformClick();
+
+            Assert.Equal(new[] { "Task sequence Deploy XP was created." }, messages);
+            IResultObject package = Query("SELECT * FROM SMS_TaskSequencePackage WHERE Name='Deploy XP'").Single();
+            List<IResultObject> steps = Steps(package.GetSingleItem("Sequence")).ToList();
+            Assert.Equal(new[] { "Apply Operating System Image", "Apply Storage Driver pack", "Restart Computer" }, steps.Select(s => s["Name"].StringValue));
+            Assert.Equal(ImagePackageId, steps[0]["ImagePackageID"].StringValue);
+            Assert.Equal(SupportToolsPackageId, steps[2]["PackageID"].StringValue);
+            Assert.Equal(@"CONTOSO\deploy", steps[2]["UserAccount"].StringValue);
+            Assert.Equal("secret", steps[2]["UserPassword"].StringValue);
+        }
+
+        [Fact]
+        public void CreateTaskSequence_RefusesTemplateChangedAfterSigning()
+        {
+            MakeSite("SITESRV");
+            File.WriteAllText(Template, File.ReadAllText(Template).Replace("XXX00001", "XXX00002"));
+
+            HPClientCreateTaskSequenceDialog dialog = Open<HPClientCreateTaskSequenceDialog>("Windows 7");
+            Pump(() => messages.Count > 0);
+
+            Assert.Equal(new[] { "The task sequence template is not valid." }, messages);
+            Assert.False(Field<Button>(dialog, "createButton").Enabled);
+            dialog.Close();
+        }
+
+        [Fact]
+        public void ImportDriverPack_MakesDriverPackageAndAsksBeforeOverwriting()
+        {
+            MakeSite(scratch.Replace('/', '\\'));
+            string share = Path.Combine(scratch, "SMS_ABC", "OSD", "Lib", "DriverPackages", "IXVEVO", "Client", "sp90001");
+
+            Import(Path.Combine(scratch, "sp90001.exe"));
+
+            Assert.Equal(new[] { "The driver package was imported successfully." }, messages);
+            IResultObject package = Query("SELECT * FROM SMS_DriverPackage").Single();
+            Assert.Equal("IXVEVO Client Sample Driver Pack", package["Name"].StringValue);
+            Assert.Equal("1.00.A.1", package["Version"].StringValue);
+            Assert.True(File.Exists(Path.Combine(share, "x64", "sample.inf")));
+            IResultObject folder = Query("SELECT * FROM SMS_ObjectContainerNode WHERE Name='IXVEVO Client Driver Packages' AND ObjectType=23").Single();
+            IResultObject item = Query("SELECT * FROM SMS_ObjectContainerItem WHERE InstanceKey='" + package["PackageID"].StringValue + "'").Single();
+            Assert.Equal(folder["ContainerNodeID"].IntegerValue, item["ContainerNodeID"].IntegerValue);
+
+            messages.Clear();
+            answer = DialogResult.No;
+            Import(Path.Combine(scratch, "sp90001.exe"));
+
+            Assert.Equal(new[] { "A driver package with this name and version already exists. Overwrite it?" }, messages);
+            Assert.Single(Query("SELECT * FROM SMS_DriverPackage"));
+        }
+
+        [Fact]
+        public void ImportDriverPack_RefusesUnsignedSoftPaq()
+        {
+            MakeSite("SITESRV");
+            string unsigned = Path.Combine(scratch, "unsigned");
+            Run("bash", Samples, Path.Combine(unsigned, "install"), unsigned, Path.Combine(scratch, "keys"), "-");
+
+            Import(Path.Combine(unsigned, "sp90001.exe"));
+
+            Assert.Equal(new[] { "Error while processing: The SoftPaq signature is not valid." }, messages);
+            Assert.Empty(Query("SELECT * FROM SMS_DriverPackage"));
+        }
+
+        private void Import(string softPaq)
+        {
+            HPClientImportDriverPackDialog dialog = Open<HPClientImportDriverPackDialog>(null);
+            Field<TextBox>(dialog, "textBoxPackagePath").Text = softPaq;
+            // Returns once the progress dialog has closed, that is, after the import.
+            Field<Button>(dialog, "buttonImport").PerformClick();
+            dialog.Close();
+        }
+
+        /// <summary>Opens the dialog as the console does, answering its message boxes with answer.</summary>
+        private T Open<T>(string formData) where T : SmsCustomDialog, new()
+        {
+            System.Windows.Forms.Timer answering = new System.Windows.Forms.Timer { Interval = 100 };
+            answering.Tick += (sender, e) => AnswerMessageBoxes();
+            answering.Start();
+            T dialog = new T();
+            dialog.FormClosed += (sender, e) => answering.Dispose();
+            dialog.Initialize(typeof(T).Assembly, new SmsFormData { Form = new SmsFormDescription { CustomData = formData } }, new SmsPageData { ConnectionManager = connection });
+            dialog.Show();
+            return dialog;
+        }
+
+        /// <summary>Records the text of each message box shown and closes it with answer.</summary>
+        private void AnswerMessageBoxes()
+        {
+            foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
+            {
+                FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                if (text != null && box.Tag == null)
+                {
+                    box.Tag = answer;
+                    messages.Add((string)text.GetValue(box));
+                    box.BeginInvoke(new Action(() => box.DialogResult = (DialogResult)box.Tag));
+                }
+            }
+        }
+
+        private static void Pump(Func<bool> until)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(60); !until(); Thread.Sleep(20))
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Application.DoEvents();
+            }
+        }
+
+        private List<IResultObject> Query(string wql)
+        {
+            return connection.QueryProcessor.ExecuteQuery(wql).Cast<IResultObject>().ToList();
+        }
+
+        private static IEnumerable<IResultObject> Steps(IResultObject parent)
+        {
+            foreach (IResultObject step in parent.GetArrayItems("Steps"))
+            {
+                if (step.ObjectClass == "SMS_TaskSequence_Group")
+                {
+                    foreach (IResultObject inner in Steps(step))
+                    {
+                        yield return inner;
+                    }
+                }
+                else
+                {
+                    yield return step;
+                }
+            }
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        private static void Run(string program, params string[] arguments)
+        {
+            ProcessStartInfo start = new ProcessStartInfo(program, string.Join(" ", arguments.Select(a => "\"" + a + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            using (Process process = Process.Start(start))
+            {
+                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, program + " failed: " + output);
+            }
+        }
+    }
+}
