@@ -15,6 +15,20 @@ mkdir -p "$MONO_REGISTRY_PATH" "$HOME" "$TEMP" "$KIT_SCRATCH/share/SITESRV"
 # The kit builds the site's shares as \\SITESRV\SMS_ABC\...; under MONO_IOMAP that is /SITESRV/SMS_ABC/...:
 # a link there keeps the share's files below the scratch folder.
 [ -L /SITESRV ] || [ -e /SITESRV ] || ln -s "$KIT_SCRATCH/share/SITESRV" /SITESRV
+# Sample input for the jobs, made below the scratch folder after each build (nothing signed is kept
+# in the project): the download server's signed SoftPaqs and catalog, the signed task-sequence
+# template in the install folder, a driver-pack and a WinPE driver-pack SoftPaq, the signed image
+# tools and the site's boot images. The run trusts the test root made for it.
+keys=$KIT_SCRATCH/keys
+if [ ! -e "$KIT_SCRATCH/samples/.made" ] || [ "$ROOT/bin/ConsoleHost.exe" -nt "$KIT_SCRATCH/samples/.made" ]; then
+  boot=$KIT_SCRATCH/share/SITESRV/SMS_ABC/OSD/boot
+  "$ROOT/stubs/DownloadServer/make-softpaqs.sh" "$KIT_SCRATCH/server" "$keys" > /dev/null
+  "$ROOT/006_IXVEVOClientSccmIntegrationKit/Samples/make-samples.sh" "$ROOT/bin" "$KIT_SCRATCH/samples" "$keys" > /dev/null
+  "$ROOT/stubs/ImageTools/make-samples.sh" "$KIT_SCRATCH/samples" "$keys" "$ROOT/bin/WAIK/Tools" \
+    "$boot/i386/boot.ABC00004.wim" "$boot/x64/boot.ABC00005.wim" > /dev/null
+  touch "$KIT_SCRATCH/samples/.made"
+fi
+export IXVEVO_TRUSTED_ROOTS=$keys/root.pem
 cd "$KIT_SCRATCH"
 if [ -z "$DISPLAY" ]; then
   exec xvfb-run -a mono "$ROOT/bin/ConsoleHost.exe" "$@"

@@ -118,7 +118,7 @@ namespace ConsoleHost
         private static void SeedRegistry(string root, string scratch)
         {
             string logs = Path.Combine(scratch, "logs");
-            string catalog = Path.Combine(root, "stubs", "DownloadServer") + Path.DirectorySeparatorChar;
+            string catalog = Path.Combine(scratch, "server") + Path.DirectorySeparatorChar;  // made by start.sh from stubs/DownloadServer
             Directory.CreateDirectory(logs);
             foreach (string kit in new[] { @"SOFTWARE\IXVEVO\Client\ConfigMgr Integration Kit", @"SOFTWARE\Microsoft\SMS\Deployment\IXVEVO\Client" })
             {
