@@ -18,7 +18,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         /// </summary>
         public static IResultObject GetExistingSoftwarePack(string name, string version, ConnectionManagerBase connection)
         {
-            return GetExistingPackage(name, version, connection, SccmOperations.ContainerItemType.Package);
+            // The site operations look SMS_Package up under the SoftwareUpdate type.
+            return GetExistingPackage(name, version, connection, SccmOperations.ContainerItemType.SoftwareUpdate);
         }
 
         /// <summary>

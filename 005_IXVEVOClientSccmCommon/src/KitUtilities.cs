@@ -330,8 +330,10 @@ namespace IXVEVO.Client.SccmCommon
 
     public static string GetExtendedLengthPath(string path)
     {
-      // The \\?\ long-path form exists on Windows only; elsewhere a path is used as it is.
-      if (string.IsNullOrEmpty(path) || Path.DirectorySeparatorChar != '\\' || path.StartsWith("\\\\?\\") || path.StartsWith("\\\\?\\UNC\\"))
+      // The \\?\ long-path form exists on Windows only; elsewhere the full path is the form the file functions take.
+      if (!string.IsNullOrEmpty(path) && Path.DirectorySeparatorChar != '\\')
+        return Path.GetFullPath(path);
+      if (string.IsNullOrEmpty(path) || path.StartsWith("\\\\?\\") || path.StartsWith("\\\\?\\UNC\\"))
         return path;
       if (path.StartsWith("\\\\"))
         return path.Replace("\\\\","\\\\?\\UNC\\");

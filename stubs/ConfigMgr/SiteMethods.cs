@@ -55,12 +55,12 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             return result;
         }
 
-        /// <summary>Result 0 = usable, 1 = not a UNC path, 2 = cannot be read or written, 4 = not empty, 8 = source of another driver package.</summary>
+        /// <summary>Result 0 = usable, 1 = not a UNC path (\\server\share, or //server/share as Mono writes it), 2 = cannot be read or written, 4 = not empty, 8 = source of another driver package.</summary>
         private WqlResultObject CheckSourceFolder(Dictionary<string, object> p)
         {
             string folder = Parameter<string>(p, "SourceFolder");
             int result;
-            if (!folder.StartsWith(@"\\", StringComparison.Ordinal))
+            if (!folder.StartsWith(@"\\", StringComparison.Ordinal) && !folder.StartsWith("//", StringComparison.Ordinal))
                 result = 1;
             else if (Objects("SMS_DriverPackage").Any(d => SameFolder(d.GetValue("PkgSourcePath") as string, folder)))
                 result = 8;
@@ -83,17 +83,25 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         private static bool SameFolder(string a, string b)
             => a != null && string.Equals(a.TrimEnd('\\', '/'), b.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase);
 
-        /// <summary>Adds drivers' content to the package; a driver source folder that is gone fails with 0x40480715.</summary>
+        /// <summary>
+        /// Adds drivers' content to the package and copies each content's source folder into the
+        /// package source, as &lt;PkgSourcePath&gt;/&lt;ContentID&gt;; a driver source folder that is gone fails
+        /// with 0x40480715.
+        /// </summary>
         private WqlResultObject AddDriverContent(WqlResultObject package, Dictionary<string, object> p)
         {
             int[] contentIds = Parameter<int[]>(p, "ContentIDs");
-            foreach (string source in Parameter<string[]>(p, "ContentSourcePath"))
+            string[] sources = Parameter<string[]>(p, "ContentSourcePath");
+            foreach (string source in sources)
                 if (!Directory.Exists(source))
                     throw new SmsQueryException("The driver source " + source + " is missing.", 0x40480715);
-            foreach (int id in contentIds)
+            for (int i = 0; i < contentIds.Length; i++)
             {
+                int id = contentIds[i];
                 if (!Objects("SMS_CIToContent").Any(c => SameValue(c.GetValue("ContentID"), id)))
                     throw new SmsQueryException("No driver content with ContentID " + id + ".", 0, 0x80041002);
+                if (package.GetValue("PkgSourcePath") is string packageSource && sources.Length > 0)
+                    CopyFolder(sources[Math.Min(i, sources.Length - 1)], ContentFolder(packageSource, id));
                 var row = new WqlResultObject(this, "SMS_PackageToContent");
                 row.Values["PackageID"] = package.GetValue("PackageID");
                 row.Values["ContentID"] = id;
@@ -109,9 +117,26 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             int[] contentIds = Parameter<int[]>(p, "ContentIDs");
             objects.RemoveAll(r => r.Class == "SMS_PackageToContent" && SameValue(r.GetValue("PackageID"), package.GetValue("PackageID"))
                 && contentIds.Any(id => SameValue(r.GetValue("ContentID"), id)));
+            foreach (int id in contentIds)
+                if (package.GetValue("PkgSourcePath") is string packageSource && Directory.Exists(ContentFolder(packageSource, id)))
+                    Directory.Delete(ContentFolder(packageSource, id), true);
             if (p.TryGetValue("bRefreshDPs", out object refresh) && true.Equals(refresh))
                 RefreshPkgSource(package);
             return OutParameters();
+        }
+
+        private static string ContentFolder(string packageSource, int contentId)
+            => Path.Combine(Path.GetFullPath(packageSource), contentId.ToString(CultureInfo.InvariantCulture));
+
+        private static void CopyFolder(string source, string target)
+        {
+            source = Path.GetFullPath(source);
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(target, file.Substring(source.Length).TrimStart('/', '\\'));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy, true);
+            }
         }
 
         /// <summary>Records a refresh of the package source: a new source version and refresh time.</summary>

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using IXVEVO.Client.SccmCommon;
 using Microsoft.ConfigurationManagement.ManagementProvider;
-using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using Serilog;
 using static IXVEVO.Client.SccmCommon.SccmOperations;
 
@@ -51,13 +49,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Package
         /// </summary>
         public InstallStatus InstallPackage(ConnectionManagerBase connection, bool forceInstall)
         {
-            string error;
-            IResultObject package = SearchSccmPackageByNameAndVersion(connection as WqlConnectionManager, Name, Version, ContainerItemType.Package, out error)?.FirstOrDefault();
-            if (!string.IsNullOrEmpty(error))
-            {
-                Log.Error($"Looking up package {Name} {Version}: {error}");
-                return InstallStatus.Failed;
-            }
+            IResultObject package = ImportDriverPackCommon.GetExistingSoftwarePack(Name, Version, connection);
             if (package == null)
             {
                 package = connection.CreateInstance("SMS_Package");

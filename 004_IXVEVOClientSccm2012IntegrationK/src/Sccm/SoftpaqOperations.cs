@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using IXVEVO.Client.Catalog;
 using IXVEVO.Client.Common;
+using IXVEVO.Client.SccmCommon;
 using IXVEVO.Common.Utilities;
 using Serilog;
 
@@ -102,7 +103,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Sccm
                 return DownloadImportStatus.NonHPSoftPaqFailed;
             }
 
-            string target = useSPInfoAsLoc ? Path.Combine(extractFolder, softpaq.Category, softpaq.Id) : Path.Combine(extractFolder, softpaq.Id);
+            string target = KitUtilities.GetExtendedLengthPath(useSPInfoAsLoc ? Path.Combine(extractFolder, softpaq.Category, softpaq.Id) : Path.Combine(extractFolder, softpaq.Id));
             CvaFile cva = new CvaFile(cvaFile);
             string[] infFolders = null;
             if (infOnly)
