@@ -83,9 +83,9 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     updateList.SetItemChecked(index, checkState);
                 }
             }
-            // Hides instead of closing, so the caller can still read the list. Cancel closes
-            // without copying anything back.
-            Hide();
+            // Ends the modal dialog without disposing it (it is hidden), so the caller can still read
+            // the list; Hide() left the owner disabled under Mono. Cancel closes without copying anything back.
+            DialogResult = DialogResult.OK;
         }
 
 
