@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IXVEVO.Client.SccmIntegrationKit;
@@ -12,6 +11,7 @@ using Microsoft.ConfigurationManagement.ManagementProvider;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using Microsoft.Win32;
 using Xunit;
+using static IXVEVO.Tests.DialogDriver;
 
 namespace IXVEVO.Tests
 {
@@ -166,29 +166,7 @@ namespace IXVEVO.Tests
         /// <summary>Opens the dialog as the console does, answering its message boxes with answer.</summary>
         private T Open<T>(string formData) where T : SmsCustomDialog, new()
         {
-            System.Windows.Forms.Timer answering = new System.Windows.Forms.Timer { Interval = 100 };
-            answering.Tick += (sender, e) => AnswerMessageBoxes();
-            answering.Start();
-            T dialog = new T();
-            dialog.FormClosed += (sender, e) => answering.Dispose();
-            dialog.Initialize(typeof(T).Assembly, new SmsFormData { Form = new SmsFormDescription { CustomData = formData } }, new SmsPageData { ConnectionManager = connection });
-            dialog.Show();
-            return dialog;
-        }
-
-        /// <summary>Records the text of each message box shown and closes it with answer.</summary>
-        private void AnswerMessageBoxes()
-        {
-            foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
-            {
-                FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                if (text != null && box.Tag == null)
-                {
-                    box.Tag = answer;
-                    messages.Add((string)text.GetValue(box));
-                    box.BeginInvoke(new Action(() => box.DialogResult = (DialogResult)box.Tag));
-                }
-            }
+            return DialogDriver.Open<T>(connection, formData, messages, () => answer);
         }
 
         private static void Pump(Func<bool> until)
@@ -220,27 +198,6 @@ namespace IXVEVO.Tests
                 {
                     yield return step;
                 }
-            }
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        private static void Run(string program, params string[] arguments)
-        {
-            ProcessStartInfo start = new ProcessStartInfo(program, string.Join(" ", arguments.Select(a => "\"" + a + "\"")))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            };
-            using (Process process = Process.Start(start))
-            {
-                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0, program + " failed: " + output);
             }
         }
     }

@@ -11,6 +11,7 @@ using Microsoft.ConfigurationManagement.ManagementProvider;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using Microsoft.Win32;
 using Xunit;
+using static IXVEVO.Tests.DialogDriver;
 
 namespace IXVEVO.Tests
 {
@@ -78,7 +79,7 @@ namespace IXVEVO.Tests
                 key.SetValue("ServicingPath", Path.Combine(tools, "Servicing"));
             }
 
-            using (HPClientImportWinPEDriverPackDialog dialog = Open())
+            using (HPClientImportWinPEDriverPackDialog dialog = Open<HPClientImportWinPEDriverPackDialog>(connection, null, messages, () => DialogResult.OK))
             {
                 CheckedListBox images = Field<CheckedListBox>(dialog, "checkedListBoxBootImage");
                 Assert.Equal(new[] { "Boot image (x86)", "Boot image (x64) (not a supported WinPE version)" }, images.Items.Cast<object>().Select(i => i.ToString()));
@@ -137,31 +138,6 @@ namespace IXVEVO.Tests
             Assert.Equal("0", step["ConfigurationType"].StringValue);
         }
 
-        /// <summary>Opens the dialog as the console does, closing each message box it shows and keeping its text.</summary>
-        private HPClientImportWinPEDriverPackDialog Open()
-        {
-            var answering = new Timer { Interval = 100 };
-            answering.Tick += (sender, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
-                {
-                    FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    if (text != null && box.Tag == null)
-                    {
-                        box.Tag = messages;
-                        messages.Add((string)text.GetValue(box));
-                        box.BeginInvoke(new Action(() => box.DialogResult = DialogResult.OK));
-                    }
-                }
-            };
-            answering.Start();
-            var dialog = new HPClientImportWinPEDriverPackDialog();
-            dialog.Disposed += (sender, e) => answering.Dispose();
-            dialog.Initialize(typeof(HPClientImportWinPEDriverPackDialog).Assembly, new SmsFormData { Form = new SmsFormDescription() }, new SmsPageData { ConnectionManager = connection });
-            dialog.Show();
-            return dialog;
-        }
-
         private List<IResultObject> Query(string wql)
         {
             return connection.QueryProcessor.ExecuteQuery(wql).Cast<IResultObject>().ToList();
@@ -170,28 +146,6 @@ namespace IXVEVO.Tests
         private static bool Apply(HPClientHWConfigActionControl page)
         {
             return (bool)typeof(HPClientHWConfigActionControl).GetMethod("ApplyChanges", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[2]);
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        private static string Run(string program, params string[] arguments)
-        {
-            var start = new ProcessStartInfo(program, string.Join(" ", arguments.Select(a => "\"" + a + "\"")))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            };
-            using (Process process = Process.Start(start))
-            {
-                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0, program + " failed: " + output);
-                return output;
-            }
         }
     }
 }

@@ -43,27 +43,7 @@ DriverVer=01/01/2024,1.0.0.0
 [Strings]
 Vendor="IXVEVO"
 EOF
-cat > "$work/softpaq.cs" <<'EOF'
-using System;
-using System.Diagnostics;
-
-// "/s /e /f DIR": unpacks the cabinet this file carries into DIR.
-class SoftPaq
-{
-    static int Main(string[] args)
-    {
-        int f = Array.IndexOf(args, "/f");
-        if (f < 0 || f + 1 >= args.Length) return 1;
-        Process p = Process.Start(new ProcessStartInfo("cabextract",
-            "-q -d \"" + args[f + 1] + "\" \"" + typeof(SoftPaq).Assembly.Location + "\"") { UseShellExecute = false });
-        p.WaitForExit();
-        return p.ExitCode;
-    }
-}
-EOF
-mcs -nologo -out:"$work/softpaq.exe" "$work/softpaq.cs"
-(cd "$work/files" && gcab -c "$work/files.cab" sp90001.cva x64/sample.inf)
-cat "$work/softpaq.exe" "$work/files.cab" > "$out/sp90001.exe"
+"$here/../../stubs/native/make-softpaq.sh" "$work/files" "$out/sp90001.exe"
 
 [ "$company" = "-" ] && exit 0
 "$here/../../stubs/native/sign-samples.sh" "$keys" "$company" \

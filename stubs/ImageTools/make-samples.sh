@@ -46,27 +46,7 @@ for arch in x86 x64; do
     > "$work/files/sp90002/${arch}_winpe3/network/winpenet.inf"
   echo "winpenet $arch driver" > "$work/files/sp90002/${arch}_winpe3/network/winpenet.sys"
 done
-cat > "$work/softpaq.cs" <<'EOF'
-using System;
-using System.Diagnostics;
-
-// "/s /e /f DIR": unpacks the cabinet this file carries into DIR.
-class SoftPaq
-{
-    static int Main(string[] args)
-    {
-        int f = Array.IndexOf(args, "/f");
-        if (f < 0 || f + 1 >= args.Length) return 1;
-        Process p = Process.Start(new ProcessStartInfo("cabextract",
-            "-q -d \"" + args[f + 1] + "\" \"" + typeof(SoftPaq).Assembly.Location + "\"") { UseShellExecute = false });
-        p.WaitForExit();
-        return p.ExitCode;
-    }
-}
-EOF
-mcs -nologo -out:"$work/softpaq.exe" "$work/softpaq.cs"
-(cd "$work/files" && gcab -c "$work/files.cab" $(find . -type f | sed 's|^\./||'))
-cat "$work/softpaq.exe" "$work/files.cab" > "$out/sp90002.exe"
+"$here/../native/make-softpaq.sh" "$work/files" "$out/sp90002.exe"
 
 "$here/../native/sign-samples.sh" "$keys" "Microsoft Corporation" "$tools/Servicing/dism.exe" "$tools/imagex.exe" > /dev/null
 "$here/../native/sign-samples.sh" "$keys" "Northwind Devices Inc." "$out/sp90002.exe"
