@@ -5,7 +5,7 @@ set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
 need=""
-for p in mono-complete xvfb xauth gcab cabextract osslsigncode wimtools gcc; do
+for p in mono-complete xvfb xauth gcab cabextract osslsigncode openssl wimtools gcc; do
   dpkg -s $p >/dev/null 2>&1 || need="$need $p"
 done
 if [ -n "$need" ]; then
