@@ -148,9 +148,9 @@ namespace IXVEVO.Tests
 
             Assert.All(settings.DriverConfigs, c => Assert.Equal(DownloadImportStatus.Success, c.DriverImportStatus));
             List<IResultObject> packages = Query("SELECT * FROM SMS_DriverPackage");
-            Assert.Equal(new[] { "IXVEVO EliteBook 840 G9 Notebook PC Windows 11 Dri", "IXVEVO ProBook 450 G10 Notebook PC Windows 11 Driv" }, packages.Select(p => p["Name"].StringValue));
+            Assert.Equal(new[] { "IXVEVO EliteNote 840 G9 Notebook PC Windows 11 Dri", "IXVEVO ProNote 450 G10 Notebook PC Windows 11 Driv" }, packages.Select(p => p["Name"].StringValue));
             Assert.All(packages, p => Assert.Equal("IXVEVO Client Driver Packages", Folder(p["PackageID"].StringValue)));
-            Assert.Equal(new[] { "IXVEVO EliteBook 840 G9 Notebook PC Windows 11 Driver Pack", "IXVEVO ProBook 450 G10 Notebook PC Windows 11 Driver Pack" },
+            Assert.Equal(new[] { "IXVEVO EliteNote 840 G9 Notebook PC Windows 11 Driver Pack", "IXVEVO ProNote 450 G10 Notebook PC Windows 11 Driver Pack" },
                 Query("SELECT * FROM SMS_CategoryInstance").Select(c => c["LocalizedCategoryInstanceName"].StringValue));
             Assert.Equal(4, Query("SELECT * FROM SMS_Driver").Count(d => d["CategoryInstance_UniqueIDs"].StringArrayValue.Length == 1));
             Assert.Equal(2, Query("SELECT * FROM SMS_PackageToContent WHERE PackageID='" + packages[0]["PackageID"].StringValue + "'").Count);
@@ -169,7 +169,7 @@ namespace IXVEVO.Tests
             Assert.Equal(DownloadImportStatus.DownloadFailed, refused.Status);
             Assert.Equal(new[] { "The driver pack download failed for an unknown reason." }, refused.Errors);
             Assert.Equal(DownloadImportStatus.Success, settings.DriverConfigs[1].DriverImportStatus);
-            Assert.Equal("IXVEVO ProBook 450 G10 Notebook PC Windows 11 Driv", Query("SELECT * FROM SMS_DriverPackage").Single()["Name"].StringValue);
+            Assert.Equal("IXVEVO ProNote 450 G10 Notebook PC Windows 11 Driv", Query("SELECT * FROM SMS_DriverPackage").Single()["Name"].StringValue);
         }
 
         [Fact]

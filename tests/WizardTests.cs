@@ -25,7 +25,7 @@ namespace IXVEVO.Tests
   <OS Id='W11' Name='Windows 11' SSMName='WT64_23H2' />
   <OS Id='W10' Name='Windows 10' SSMName='WT64_22H2' />
   <OS Id='W7' Name='Windows 7' SSMName='W7' />
-  <ProductModel Id='8a1f' Name='EliteBook 840 G9' SystemId='8A1F,8A20'>
+  <ProductModel Id='8a1f' Name='EliteNote 840 G9' SystemId='8A1F,8A20'>
     <OS Id='W11'>
       <SP Id='sp1' S='Driver' /><SP Id='sp2' S='Driver' /><SP Id='sp3' S='Driver' />
       <SP Id='sp11' S='Software' Required='true' /><SP Id='sp12' S='Software' /><SP Id='sp13' S='Software' /><SP Id='sp14' S='Software' Required='true' /><SP Id='sp15' S='Software' />
@@ -33,10 +33,10 @@ namespace IXVEVO.Tests
     </OS>
     <OS Id='W10'><SP Id='sp1' S='Driver' /></OS>
   </ProductModel>
-  <ProductModel Id='8b3c' Name='ProBook 450 G10' SystemId='8B3C'>
+  <ProductModel Id='8b3c' Name='ProNote 450 G10' SystemId='8B3C'>
     <OS Id='W11'><SP Id='sp1' S='Driver' /><SP Id='sp92' S='DriverPack' /></OS>
   </ProductModel>
-  <ProductModel Id='8c55' Name='Elite Mini 800 G9' SystemId='8C55'>
+  <ProductModel Id='8c55' Name='Elite Compact 800 G9' SystemId='8C55'>
     <OS Id='W10'><SP Id='sp1' S='Driver' /></OS>
   </ProductModel>
   <Softpaq><Name>Wireless Driver</Name><Version>22.200.0</Version><Category>Driver - Network</Category><Url>softpaq/sp1.exe</Url><CvaFileUrl>softpaq/sp1.cva</CvaFileUrl></Softpaq>
@@ -47,8 +47,8 @@ namespace IXVEVO.Tests
   <Softpaq><Name>Dock Firmware</Name><Version>1.0.5</Version><Category>Firmware - Dock</Category><Url>softpaq/sp13.exe</Url></Softpaq>
   <Softpaq><Name>Notifications</Name><Version>1.1</Version><Category>Software - Solutions</Category><Url>softpaq/sp14.exe</Url><Keyword>alerts notifications</Keyword></Softpaq>
   <Softpaq><Name>Smart Health</Name><Version>2.0</Version><Category>Software - Diagnostics</Category><Url>softpaq/sp15.exe</Url><Keyword>battery health</Keyword></Softpaq>
-  <Softpaq><Name>EliteBook 840 G9 Driver Pack</Name><Version>1.00 A 1</Version><Category>Manageability - Driver Pack</Category><Url>softpaq/sp91.exe</Url><SHA256>AB12</SHA256></Softpaq>
-  <Softpaq><Name>ProBook 450 G10 Driver Pack</Name><Version>1.00 A 1</Version><Category>Manageability - Driver Pack</Category><Url>softpaq/sp92.exe</Url></Softpaq>
+  <Softpaq><Name>EliteNote 840 G9 Driver Pack</Name><Version>1.00 A 1</Version><Category>Manageability - Driver Pack</Category><Url>softpaq/sp91.exe</Url><SHA256>AB12</SHA256></Softpaq>
+  <Softpaq><Name>ProNote 450 G10 Driver Pack</Name><Version>1.00 A 1</Version><Category>Manageability - Driver Pack</Category><Url>softpaq/sp92.exe</Url></Softpaq>
 </ProductCatalog></NewDataSet>";
 
         public WizardTests()
@@ -88,7 +88,7 @@ namespace IXVEVO.Tests
             Assert.Equal(new[] { "W11", "W10" }, provider.GetOSList(false).Select(os => os.ID));
             Assert.Equal(new[] { "W11", "W10", "W7" }, provider.GetOSList(true).Select(os => os.ID));
             List<Platform> platforms = provider.GetPlatformList("W10")["W10"];
-            Assert.Equal(new[] { "EliteBook 840 G9", "Elite Mini 800 G9" }, platforms.Select(p => p.Name));
+            Assert.Equal(new[] { "EliteNote 840 G9", "Elite Compact 800 G9" }, platforms.Select(p => p.Name));
             Assert.Equal("8A1F,8A20", platforms[0].SystemID);
         }
 
@@ -104,7 +104,7 @@ namespace IXVEVO.Tests
             Assert.Equal(new Uri(Path.Combine(dir, "softpaq", "sp1.exe")), new Uri(drivers[0].Url));
             Assert.Equal(new Uri(Path.Combine(dir, "softpaq", "sp1.cva")), new Uri(drivers[0].CvaFileUrl));
             // The WinPE-style lookup by names finds the same platform.
-            Assert.Single(provider.GetDriverList("Windows 10", new List<string> { "EliteBook 840 G9" })["EliteBook 840 G9"]);
+            Assert.Single(provider.GetDriverList("Windows 10", new List<string> { "EliteNote 840 G9" })["EliteNote 840 G9"]);
         }
 
         [Fact]
@@ -179,10 +179,10 @@ namespace IXVEVO.Tests
                 .SetValue(page, model.GetPlatformList(provider.GetOSList(false)[0]));
             Call(page, "SetUserControlEventHandlers");
 
-            filter.Text = "book";
-            Assert.Equal(new[] { "EliteBook 840 G9", "ProBook 450 G10" }, products.LeftBoxItems.Cast<object>().Select(i => i.ToString()));
+            filter.Text = "note";
+            Assert.Equal(new[] { "EliteNote 840 G9", "ProNote 450 G10" }, products.LeftBoxItems.Cast<object>().Select(i => i.ToString()));
             filter.Text = "elite";
-            Assert.Equal(new[] { "EliteBook 840 G9" }, products.LeftBoxItems.Cast<object>().Select(i => i.ToString()));
+            Assert.Equal(new[] { "EliteNote 840 G9" }, products.LeftBoxItems.Cast<object>().Select(i => i.ToString()));
             Assert.False(ImportDriverPackCommon.IsFilterStringValid("G9 ("));
         }
 
