@@ -53,6 +53,8 @@ namespace ConsoleHost
             }
 
             SeedRegistry(root, scratch);
+            // Like the console, an exception that a hosted page leaves uncaught is shown, not fatal.
+            Application.ThreadException += (sender, e) => MessageBox.Show(e.Exception.Message, args[0], MessageBoxButtons.OK, MessageBoxIcon.Error);
             InMemorySite site = InMemorySite.Load(siteFile);
             WqlConnectionManager connection = site.Connect();
             IResultObject step = null;
