@@ -10,6 +10,7 @@ using IXVEVO.Client.Catalog;
 using IXVEVO.Client.CommonControls;
 using IXVEVO.Client.Sccm2012.IntegrationKit;
 using Xunit;
+using static IXVEVO.Tests.DialogDriver;
 
 namespace IXVEVO.Tests
 {
@@ -68,11 +69,6 @@ namespace IXVEVO.Tests
             var provider = new Provider(CatalogType.HPClientDriver, workflow);
             provider.LoadCatalog(Path.Combine(dir, "catalog.xml"), new Uri(dir + "/"));
             return provider;
-        }
-
-        private static T Field<T>(object control, string name)
-        {
-            return (T)control.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control);
         }
 
         private static void Call(object control, string name, params object[] args)
