@@ -86,10 +86,10 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
         public WqlConnectionManager Connect() => new WqlConnectionManager(this);
 
         /// <summary>
-        /// Writes the objects created, changed and deleted since the site was loaded (and the given
-        /// embedded objects, such as an edited task-sequence step) to a readable XML file.
+        /// The objects created, changed and deleted since the site was loaded (and the given
+        /// embedded objects, such as an edited task-sequence step), as readable XML.
         /// </summary>
-        public void WriteChanges(string file, params IResultObject[] embedded)
+        public XElement Changes(params IResultObject[] embedded)
         {
             var created = new XElement("created");
             var changed = new XElement("changed");
@@ -107,8 +107,8 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 foreach (var before in loadedObjects.Where(l => FindByPath(l.Key) == null))
                     deleted.Add(before.Value);
             }
-            new XElement("changes", new XAttribute("server", ServerName), new XAttribute("site", SiteCode),
-                created, changed, deleted, new XElement("embedded", embedded.Cast<WqlResultObject>().Select(WriteObject))).Save(file);
+            return new XElement("changes", new XAttribute("server", ServerName), new XAttribute("site", SiteCode),
+                created, changed, deleted, new XElement("embedded", embedded.Cast<WqlResultObject>().Select(WriteObject)));
         }
 
         internal WqlResultObject NewObject(string objectClass, bool embedded)

@@ -98,15 +98,14 @@ namespace ConsoleHost
             finally
             {
                 string changes = Path.Combine(scratch, "site-changes.xml");
-                site.WriteChanges(changes, step == null ? new IResultObject[0] : new[] { step });
+                XElement written = site.Changes(step == null ? new IResultObject[0] : new[] { step });
                 // The classes that MOF files compiled into the site's WMI repository (stubs/mofcomp).
                 string wmi = Path.Combine(scratch, "wmi");
                 if (Directory.Exists(wmi))
                 {
-                    XDocument written = XDocument.Load(changes);
-                    written.Root.Add(new XElement("wmi", Directory.GetFiles(wmi, "classes.xml", SearchOption.AllDirectories).Select(XElement.Load)));
-                    written.Save(changes);
+                    written.Add(new XElement("wmi", Directory.GetFiles(wmi, "classes.xml", SearchOption.AllDirectories).Select(XElement.Load)));
                 }
+                written.Save(changes);
                 Console.WriteLine("Objects the run created or changed on the site: " + changes);
             }
             return exitCode;
