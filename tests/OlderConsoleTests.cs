@@ -5,7 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using IXVEVO.Client.SccmCommon;
 using IXVEVO.Client.SccmIntegrationKit;
+using IXVEVO.Client.SccmIntegrationKit.Package;
 using Microsoft.ConfigurationManagement.AdminConsole;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
@@ -18,7 +20,8 @@ namespace IXVEVO.Tests
     /// <summary>
     /// The older console's kit (006), each dialog run the way the console runs it against a site
     /// made for the test: J7 (a task sequence from the signed template) and J8 (a driver-pack
-    /// SoftPaq imported as a driver package). The samples come from 006's Samples/make-samples.sh.
+    /// SoftPaq imported as a driver package), and the installer's BIOS Configuration package call (J6).
+    /// The samples come from 006's Samples/make-samples.sh.
     /// </summary>
     public class OlderConsoleTests : IDisposable
     {
@@ -152,6 +155,30 @@ namespace IXVEVO.Tests
 
             Assert.Equal(new[] { "Error while processing: The SoftPaq signature is not valid." }, messages);
             Assert.Empty(Query("SELECT * FROM SMS_DriverPackage"));
+        }
+
+        [Fact]
+        public void BcuPackage_InstallUpdatesPackageAndCompilesHardwareStepClass()
+        {
+            MakeSite(scratch.TrimStart('/'));
+            string source = Path.Combine(scratch, "BCU");
+            Directory.CreateDirectory(Path.Combine(source, "Config"));
+            File.WriteAllText(Path.Combine(source, "sp99103.cva"), "[General]\r\nVersion=4.1\r\nRevision=7\r\nPass=2\r\n");
+            File.WriteAllText(Path.Combine(source, "Config", "Sample.repset"), "BIOSConfig 1.0\r\n");
+            // The MOF that the build puts in the install folder; mofcomp.exe (stubs/mofcomp) beside it.
+            string bin = Path.GetDirectoryName(typeof(OlderConsoleTests).Assembly.Location);
+            File.Copy(Path.Combine(bin, KitSccmData.HWConfigActionMOF), Path.Combine(Install, KitSccmData.HWConfigActionMOF));
+            Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("WMI_REPOSITORY", Path.Combine(scratch, "wmi"));
+
+            Assert.Equal(1, BCUPackage.InstallFromInstallShield(source, scratch.TrimStart('/')));
+
+            IResultObject package = Query("SELECT * FROM SMS_Package WHERE Name='IXVEVO Client BIOS Configuration'").Single();
+            Assert.Equal("4.1.7.2", package["Version"].StringValue);
+            Assert.True(File.Exists(Path.Combine(package["PkgSourcePath"].StringValue, "Config", "Sample.repset")));
+            IResultObject item = Query("SELECT * FROM SMS_ObjectContainerItem WHERE InstanceKey='ABC00012'").Single();
+            Assert.Equal("IXVEVO Client Support Packages", Query("SELECT * FROM SMS_ObjectContainerNode WHERE ContainerNodeID=" + item["ContainerNodeID"].IntegerValue).Single()["Name"].StringValue);
+            Assert.Contains("class name=\"HPClientHWConfigAction\"", File.ReadAllText(Path.Combine(scratch, "wmi", "root", "SMS", "site_ABC", "classes.xml")));
         }
 
         private void Import(string softPaq)
