@@ -24,6 +24,8 @@ export MONO_IOMAP=all
 export TEMP=${TEMP:-$(mktemp -d)}
 export TMP=${TMP:-$TEMP}
 RUNNER=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472)/xunit.console.exe
+# The tests trust their test roots in the current user's certificate store: this run's own HOME.
+export HOME=$(mktemp -d)
 set +e
 xvfb-run -a mono "$RUNNER" bin/IXVEVO.Tests.dll -noshadow -parallel none > bin/test-output.txt 2>&1
 rc=$?

@@ -18,7 +18,8 @@ mkdir -p "$MONO_REGISTRY_PATH" "$HOME" "$TEMP" "$KIT_SCRATCH/share/SITESRV"
 # Sample input for the jobs, made below the scratch folder after each build (nothing signed is kept
 # in the project): the download server's signed SoftPaqs and catalog, the signed task-sequence
 # template in the install folder, a driver-pack and a WinPE driver-pack SoftPaq, the signed image
-# tools and the site's boot images. The run trusts the test root made for it.
+# tools and the site's boot images. The run trusts the test root made for it: in the current user's
+# Root store below this run's HOME, and for the WinVerifyTrust stand-in (stubs/native/wintrust.c).
 keys=$KIT_SCRATCH/keys
 if [ ! -e "$KIT_SCRATCH/samples/.made" ] || [ "$ROOT/bin/ConsoleHost.exe" -nt "$KIT_SCRATCH/samples/.made" ]; then
   boot=$KIT_SCRATCH/share/SITESRV/SMS_ABC/OSD/boot
@@ -28,6 +29,8 @@ if [ ! -e "$KIT_SCRATCH/samples/.made" ] || [ "$ROOT/bin/ConsoleHost.exe" -nt "$
     "$boot/i386/boot.ABC00004.wim" "$boot/x64/boot.ABC00005.wim" > /dev/null
   touch "$KIT_SCRATCH/samples/.made"
 fi
+openssl x509 -in "$keys/root.pem" -outform der -out "$keys/root.cer"
+certmgr -add -c Trust "$keys/root.cer" > /dev/null
 export IXVEVO_TRUSTED_ROOTS=$keys/root.pem
 cd "$KIT_SCRATCH"
 if [ -z "$DISPLAY" ]; then

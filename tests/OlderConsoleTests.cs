@@ -105,11 +105,23 @@ namespace IXVEVO.Tests
             Assert.Equal("secret", steps[2]["UserPassword"].StringValue);
         }
 
-        [Fact]
-        public void CreateTaskSequence_RefusesTemplateChangedAfterSigning()
+        [Theory]
+        [InlineData("changed after signing")]
+        [InlineData("signed under another root")]
+        [InlineData("signed by another company")]
+        public void CreateTaskSequence_RefusesTemplateNotSignedByCompanyUnderTrustedRoot(string fault)
         {
             MakeSite("SITESRV");
-            File.WriteAllText(Template, File.ReadAllText(Template).Replace("XXX00001", "XXX00002"));
+            if (fault == "changed after signing")
+            {
+                File.WriteAllText(Template, File.ReadAllText(Template).Replace("XXX00001", "XXX00002"));
+            }
+            else
+            {
+                File.Copy(Path.Combine(Path.GetDirectoryName(Samples), "..", "Templates", Path.GetFileName(Template)), Template, true);
+                new Signing(Path.Combine(scratch, fault == "signed under another root" ? "other-keys" : "keys"))
+                    .Sign(fault == "signed by another company" ? "Other Devices Ltd." : Signing.Company, Template);
+            }
 
             HPClientCreateTaskSequenceDialog dialog = Open<HPClientCreateTaskSequenceDialog>("Windows 7");
             Pump(() => messages.Count > 0);

@@ -56,16 +56,20 @@ namespace IXVEVO.Tests
             return new FileInfo(zip);
         }
 
-        // A SoftPaq signed by the company under a test root trusted for this test; tampered, one
-        // byte of its cabinet is changed after signing.
-        private FileInfo MakeSignedSoftPaq(bool tampered)
+        // A SoftPaq signed by the company under a test root trusted for this test; with a fault,
+        // one byte of its cabinet is changed after signing, or it is signed under a root that is
+        // not trusted, or by another company.
+        private FileInfo MakeSignedSoftPaq(string fault = null)
         {
             string exe = Path.Combine(dir, "sp12345.exe");
             long cabinet = Signing.MakeSoftPaq(exe, Pack(Cva));
-            Signing signing = new Signing(Path.Combine(dir, "keys"));
-            signing.Sign(Signing.Company, exe);
-            signing.Trust();
-            if (tampered)
+            Signing signing = new Signing(Path.Combine(dir, fault == "signed under another root" ? "other-keys" : "keys"));
+            signing.Sign(fault == "signed by another company" ? "Other Devices Ltd." : Signing.Company, exe);
+            if (fault != "signed under another root")
+            {
+                signing.Trust();
+            }
+            if (fault == "changed after signing")
             {
                 byte[] bytes = File.ReadAllBytes(exe);
                 bytes[cabinet + 60] ^= 1;
@@ -104,13 +108,16 @@ namespace IXVEVO.Tests
         [Fact]
         public void SignedSoftPaq_IsValidatedAndExtracted()
         {
-            AssertValidatedAndExtracted(MakeSignedSoftPaq(false));
+            AssertValidatedAndExtracted(MakeSignedSoftPaq());
         }
 
-        [Fact]
-        public void TamperedSoftPaq_IsRefusedBeforeExtraction()
+        [Theory]
+        [InlineData("changed after signing")]
+        [InlineData("signed under another root")]
+        [InlineData("signed by another company")]
+        public void SoftPaqNotSignedByCompanyUnderTrustedRoot_IsRefusedBeforeExtraction(string fault)
         {
-            FileInfo softPaq = MakeSignedSoftPaq(true);
+            FileInfo softPaq = MakeSignedSoftPaq(fault);
             string target = NewTemp();
 
             Assert.Contains("is not an IXVEVO driver", Assert.Throws<WELTETRAException>(() => KitUtilities.ValidateDriverPackAndGetInfoFile(softPaq, target, false)).Message);

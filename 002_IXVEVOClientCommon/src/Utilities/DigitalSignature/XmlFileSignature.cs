@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Xml;
@@ -10,9 +11,13 @@ namespace IXVEVO.Common.Utilities.DigitalSignature
     /// </summary>
     internal static class XmlFileSignature
     {
+        // The organisation (subject O=) that SigningVerification (IXVEVO.Client) also requires.
+        private const string CompanyName = "Northwind Devices Inc.";
+
         /// <summary>
         /// True when the file holds one signature, over the whole document, that verifies with a
-        /// certificate of its KeyInfo that is the company's and chains to a trusted root.
+        /// certificate of its KeyInfo that is the company's and chains to a root of the platform's
+        /// certificate stores.
         /// </summary>
         internal static bool ValidSignedByHp(string fileSpec)
         {
@@ -52,7 +57,7 @@ namespace IXVEVO.Common.Utilities.DigitalSignature
                 {
                     if (signedXml.CheckSignature(certificate, true))
                     {
-                        return SignerTrust.IsCompanySigner(certificate, certificates, false);
+                        return IsCompanySigner(certificate, certificates);
                     }
                 }
             }
@@ -61,6 +66,22 @@ namespace IXVEVO.Common.Utilities.DigitalSignature
             }
 
             return false;
+        }
+
+        private static bool IsCompanySigner(X509Certificate2 signer, X509Certificate2Collection otherCertificates)
+        {
+            if (!signer.SubjectName.Format(true).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
+                .Any(part => part.Trim() == "O=" + CompanyName))
+            {
+                return false;
+            }
+
+            using (X509Chain chain = new X509Chain())
+            {
+                chain.ChainPolicy.ExtraStore.AddRange(otherCertificates);
+                chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+                return chain.Build(signer);
+            }
         }
     }
 }
