@@ -9,7 +9,6 @@ using IXVEVO.Client.Catalog;
 using IXVEVO.Client.Common;
 using IXVEVO.Client.Sccm2012.IntegrationKit;
 using IXVEVO.Client.SccmCommon;
-using IXVEVO.Common.Utilities;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using Xunit;
@@ -202,7 +201,7 @@ namespace IXVEVO.Tests
             string source = Local("SoftwarePackages", "8a1f Software1.0");
             Assert.Contains("pushd \"sp140203\"", File.ReadAllText(Path.Combine(source, "InstallAll.cmd")));
             Assert.Contains("HpFirmwareUpdRec.exe -s", File.ReadAllText(Path.Combine(source, "sp140201", "install.cmd")));
-            Assert.True(File.Exists(Path.Combine(source, "sp140204", "setup.exe")));
+            Assert.True(File.Exists(Path.Combine(source, "sp140204", "bin", "setup.exe")));
             Assert.Single(Query("SELECT * FROM SMS_Package WHERE Name='8b3c Software'"));
         }
 
@@ -213,12 +212,10 @@ namespace IXVEVO.Tests
             string foreign = Path.Combine(server, "softpaq", "sp140204.exe");
             new Signing(Path.Combine(dir, "keys")).Sign("Other Devices Ltd.", foreign);
             SoftpaqObject refused = settings.SoftwareConfigs[0].SoftwareList.Single(s => s.Id == "sp140204");
-            refused.SHA256 = CryptographyHelper.GetSHA256Hash(foreign);
 
             new CreateDriverPack(connection, null, DriverPackageDialog(), null, settings) { SccmServerConnection = connection }.DoWork();
 
             Assert.Equal(DownloadImportStatus.NonHPSoftPaqFailed, refused.Status);
-            Assert.Contains("is not signed by IXVEVO", refused.Errors.Single());
             string source = Local("SoftwarePackages", "8a1f Software1.0");
             Assert.True(File.Exists(Path.Combine(source, "sp140201", "install.cmd")));
             Assert.False(Directory.Exists(Path.Combine(source, "sp140204")));

@@ -80,27 +80,6 @@ namespace IXVEVO.Client.Common
         }
 
         /// <summary>
-        /// Extracts the entries the filter accepts (all when it is null) to the destination
-        /// folder. Failures are logged and give false.
-        /// </summary>
-        public static bool ExtractAll(string archive, string targetDir, Predicate<string> filter = null)
-        {
-            try
-            {
-                using (var archiveToExtract = IXVEVO.Manageability.Compression.CompressionStream.Unpack(archive))
-                {
-                    archiveToExtract.ExtractFiles(targetDir, filter);
-                }
-                return true;
-            }
-            catch (Exception e)
-            {
-                Log.Error("Archive failed for " + archive + " , target dir " + targetDir + ". Exception " + e.Message);
-                return false;
-            }
-        }
-
-        /// <summary>
         /// Extracts only the files below the listed archive folders (relative, '\\'-separated),
         /// keeping their paths; when recursive is false, only the files directly in them. Gives
         /// false when no entry lies in the listed folders or the extraction fails.

@@ -37,10 +37,12 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
 
         public bool OverwriteExistingFiles { get; set; }
 
+        public string UserAgent { get; set; }
+
         #endregion
 
         #region Member Variables
-        private List<BatchFileArgs> BatchFiles { get; set; }
+        public List<BatchFileArgs> BatchFiles { get; private set; }
         private string downloadLocation = string.Empty;
         private string extractLocation = string.Empty;
 
@@ -113,12 +115,12 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                 // The result is then a single entry: the bin folder itself.
                 if (isRootSpecified(infPathList))
                 {
-                    if (CompressedFileHelper.ExtractAll(softwareFileSpec, updateExtractLocation))
+                    if (new CompressedFileHelper().ExtractAll(softwareFileSpec, updateExtractLocation))
                         infPathList = new string[] { updateExtractLocation };
                 }
                 else if (!ExtractFilesInSpecifiedInfPaths(softwareFileSpec, infPathList, updateExtractLocation))
                 {
-                    if (CompressedFileHelper.ExtractAll(softwareFileSpec, updateExtractLocation))
+                    if (new CompressedFileHelper().ExtractAll(softwareFileSpec, updateExtractLocation))
                         infPathList = new string[] { updateExtractLocation };
                 }
 
@@ -173,7 +175,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
 
                 // The whole package is extracted. On success the result is one entry, the bin
                 // folder, and output stays empty.
-                if (CompressedFileHelper.ExtractAll(softwareFileSpec, updateExtractLocation))
+                if (new CompressedFileHelper().ExtractAll(softwareFileSpec, updateExtractLocation))
                     return new string[] { updateExtractLocation };
 
                 output = processingTxt.ToString();
@@ -629,7 +631,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                                     // extracted files, which is where the CVA copy goes and what
                                     // the install script treats as the package path. Every
                                     // occurrence of "\bin" is removed, not only the last one.
-                                    string pathToCreateFile = programPath.Replace("\\bin",string.Empty);
+                                    string pathToCreateFile = programPath.Replace(Path.DirectorySeparatorChar + "bin",string.Empty);
                                     copyCVAToSoftpaqDirectory(cvaDownloadFileSpec, pathToCreateFile);
                                     BatchFileArgs args = new BatchFileArgs();
                                     args.SoftpaqName = newDriver.Id;
@@ -771,7 +773,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
 
         private bool DownloadAFile(string link, string targetFileSpec, List<string> errorList, out long bytesDownloaded, bool useHttps = true)
         {
-            Download d = new Download();
+            Download d = new Download { UserAgent = UserAgent };
 
             if (!d.DownloadFile(link, targetFileSpec))
             {

@@ -45,7 +45,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Package
 
         /// <summary>
         /// Creates the package, or updates the site's package of the same name and version
-        /// (forceInstall is not needed for that), and its programs.
+        /// (forceInstall is not needed for that), and its programs; Failed when the site refuses one.
         /// </summary>
         public InstallStatus InstallPackage(ConnectionManagerBase connection, bool forceInstall)
         {
@@ -59,17 +59,25 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Package
             package["Description"].StringValue = Description ?? string.Empty;
             package["PkgSourceFlag"].IntegerValue = 2;
             package["PkgSourcePath"].StringValue = localSourcePath;
-            package.Put();
-            package.Get();
-            PackageID = package["PackageID"].StringValue;
-
-            foreach (KeyValuePair<string, string> programFile in programFiles)
+            try
             {
-                IResultObject program = connection.CreateInstance("SMS_Program");
-                program["PackageID"].StringValue = PackageID;
-                program["ProgramName"].StringValue = programFile.Key;
-                program["CommandLine"].StringValue = Path.GetFileName(programFile.Value);
-                program.Put();
+                package.Put();
+                package.Get();
+                PackageID = package["PackageID"].StringValue;
+
+                foreach (KeyValuePair<string, string> programFile in programFiles)
+                {
+                    IResultObject program = connection.CreateInstance("SMS_Program");
+                    program["PackageID"].StringValue = PackageID;
+                    program["ProgramName"].StringValue = programFile.Key;
+                    program["CommandLine"].StringValue = Path.GetFileName(programFile.Value);
+                    program.Put();
+                }
+            }
+            catch (SmsException e)
+            {
+                Log.Error($"The site refused package {Name} {Version} or one of its programs: {e.Message}");
+                return InstallStatus.Failed;
             }
 
             IResultObject folder;
