@@ -14,7 +14,11 @@ export TEMP=$KIT_SCRATCH/tmp TMP=$KIT_SCRATCH/tmp
 mkdir -p "$MONO_REGISTRY_PATH" "$HOME" "$TEMP" "$KIT_SCRATCH/share/SITESRV"
 # The kit builds the site's shares as \\SITESRV\SMS_ABC\...; under MONO_IOMAP that is /SITESRV/SMS_ABC/...:
 # a link there keeps the share's files below the scratch folder.
-[ -L /SITESRV ] || [ -e /SITESRV ] || ln -s "$KIT_SCRATCH/share/SITESRV" /SITESRV
+[ -L /SITESRV ] || [ -e /SITESRV ] || ln -s "$KIT_SCRATCH/share/SITESRV" /SITESRV 2>/dev/null
+[ "$(readlink /SITESRV)" = "$KIT_SCRATCH/share/SITESRV" ] || {
+  echo "start.sh: /SITESRV must be a link to $KIT_SCRATCH/share/SITESRV: remove the /SITESRV that is there, or run as root." >&2
+  exit 1
+}
 # Sample input for the jobs, made below the scratch folder after each build (nothing signed is kept
 # in the project): the download server's signed SoftPaqs and catalog, the signed task-sequence
 # template in the install folder, a driver-pack and a WinPE driver-pack SoftPaq, the signed image

@@ -42,6 +42,16 @@ namespace IXVEVO.Tests
             return dialog;
         }
 
+        /// <summary>Runs the message loop until the condition holds; fails the test after a minute.</summary>
+        public static void Pump(Func<bool> until)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(60); !until(); System.Threading.Thread.Sleep(20))
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Application.DoEvents();
+            }
+        }
+
         public static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using IXVEVO.Client.SccmCommon;
 using IXVEVO.Client.SccmIntegrationKit;
@@ -206,15 +205,6 @@ namespace IXVEVO.Tests
         private T Open<T>(string formData) where T : SmsCustomDialog, new()
         {
             return DialogDriver.Open<T>(connection, formData, messages, () => answer);
-        }
-
-        private static void Pump(Func<bool> until)
-        {
-            for (DateTime end = DateTime.Now.AddSeconds(60); !until(); Thread.Sleep(20))
-            {
-                Assert.True(DateTime.Now < end, "timed out");
-                Application.DoEvents();
-            }
         }
 
         private List<IResultObject> Query(string wql)

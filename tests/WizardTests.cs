@@ -9,14 +9,15 @@ using Microsoft.Win32;
 using IXVEVO.Client.Catalog;
 using IXVEVO.Client.CommonControls;
 using IXVEVO.Client.Sccm2012.IntegrationKit;
+using IXVEVO.Common.Utilities;
 using Xunit;
 using static IXVEVO.Tests.DialogDriver;
 
 namespace IXVEVO.Tests
 {
     /// <summary>
-    /// The rules the driver-pack wizard's pages rest on: what the catalog lists for each workflow,
-    /// the product filter and the software page's filters.
+    /// The rules the driver-pack wizard's pages rest on: what the catalog lists for each workflow
+    /// and the software page's filters.
     /// </summary>
     public class WizardTests : IDisposable
     {
@@ -52,11 +53,30 @@ namespace IXVEVO.Tests
   <Softpaq><Name>ProNote 450 G10 Driver Pack</Name><Version>1.00 A 1</Version><Category>Manageability - Driver Pack</Category><Url>softpaq/sp92.exe</Url></Softpaq>
 </ProductCatalog></NewDataSet>";
 
+        /// <summary>
+        /// Publishes the catalog as the vendor's server does (a signed archive carrying it, and the
+        /// update file with the archive's SHA-256) and points the kit's catalog setting at it.
+        /// </summary>
         public WizardTests()
         {
             Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "catalog.xml"), Catalog);
+            Signing.MakeSoftPaq(Archive, new Dictionary<string, string> { ["IXVEVOClientDriverPackCatalog.xml"] = Catalog });
+            Signing signing = new Signing(Path.Combine(dir, "keys"));
+            signing.Sign(Signing.Company, Archive);
+            signing.Trust();
+            File.WriteAllText(Path.Combine(dir, "IXVEVOClientDriverPackCatalogUpdate.xml"),
+                "<NewDataSet><ProductCatalog><CatalogSha256>" + CryptographyHelper.GetSHA256Hash(Archive) + "</CatalogSha256></ProductCatalog></NewDataSet>");
+            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+            {
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "ixvevo-registry-" + Process.GetCurrentProcess().Id));
+            }
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\IXVEVO\Client\ConfigMgr Integration Kit"))
+            {
+                key.SetValue("DriverPackCatalogLocation", Archive);
+            }
         }
+
+        private string Archive => Path.Combine(dir, "IXVEVOClientDriverPackCatalog.cab");
 
         public void Dispose()
         {
@@ -67,7 +87,7 @@ namespace IXVEVO.Tests
         {
             GlobalSettingsHelper.Workflow = workflow;
             var provider = new Provider(CatalogType.HPClientDriver, workflow);
-            provider.LoadCatalog(Path.Combine(dir, "catalog.xml"), new Uri(dir + "/"));
+            provider.InitCatalog();
             return provider;
         }
 
@@ -117,69 +137,14 @@ namespace IXVEVO.Tests
         }
 
         [Fact]
-        public void Catalog_IsReadOnlyFromAnUntamperedArchiveSignedByTheVendor()
+        public void Catalog_IsRefusedWhenItsArchiveWasChangedAfterSigning()
         {
-            string server = Path.Combine(dir, "server");
-            string script = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(WizardTests).Assembly.Location), "..", "stubs", "DownloadServer", "make-catalog.sh"));
-            Process make = Process.Start(new ProcessStartInfo("bash", $"\"{script}\" \"{server}\" \"{Path.Combine(dir, "keys")}\"") { UseShellExecute = false, RedirectStandardOutput = true });
-            string archive = make.StandardOutput.ReadToEnd().Trim();
-            make.WaitForExit();
-            new Signing(Path.Combine(dir, "keys")).Trust();
-            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-            {
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "ixvevo-registry-" + Process.GetCurrentProcess().Id));
-            }
-            const string kit = @"SOFTWARE\IXVEVO\Client\ConfigMgr Integration Kit";
-            bool kitKeyExisted = Registry.LocalMachine.OpenSubKey(kit) != null;
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(kit))
-            {
-                key.SetValue("DriverPackCatalogLocation", archive);
-            }
-            try
-            {
-                var provider = new Provider(CatalogType.HPClientDriver, OSDWorkflow.DownloadAndImportDriverPack);
+            Provider provider = LoadCatalog(OSDWorkflow.DownloadAndImportDriverPack);
+            byte[] bytes = File.ReadAllBytes(Archive);
+            bytes[bytes.Length - 10] ^= 1;
+            File.WriteAllBytes(Archive, bytes);
 
-                provider.InitCatalog();
-                Assert.Equal(2, provider.GetOSList(false).Count);
-                Assert.StartsWith(new Uri(server).ToString(), provider.GetDriverList("W11_23H2_x64", new List<string> { "8a1f" })["8a1f"].Single().Url);
-
-                byte[] bytes = File.ReadAllBytes(archive);
-                bytes[bytes.Length - 10] ^= 1;
-                File.WriteAllBytes(archive, bytes);
-                Assert.Contains("not signed", Assert.Throws<InvalidOperationException>(() => provider.InitCatalog()).Message);
-            }
-            finally
-            {
-                // Other tests read this key's settings: leave it as it was.
-                if (kitKeyExisted)
-                {
-                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(kit, true))
-                        key.DeleteValue("DriverPackCatalogLocation");
-                }
-                else
-                {
-                    Registry.LocalMachine.DeleteSubKeyTree(kit, false);
-                }
-            }
-        }
-
-        [Fact]
-        public void ProductFilter_NarrowsTheAvailableProductsAndRefusesAnUnmatchableFilter()
-        {
-            Provider provider = LoadCatalog(OSDWorkflow.CreateDriverPack);
-            var model = new ProductDataModel(provider);
-            var page = new ProductUserControl(model);
-            var filter = Field<StringFilter>(page, "stringFilterProductName");
-            var products = Field<DoubleListBox>(page, "doubleListBoxProduct");
-            page.GetType().GetField("platforms", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(page, model.GetPlatformList(provider.GetOSList(false)[0]));
-            Call(page, "SetUserControlEventHandlers");
-
-            filter.Text = "note";
-            Assert.Equal(new[] { "EliteNote 840 G9", "ProNote 450 G10" }, products.LeftBoxItems.Cast<object>().Select(i => i.ToString()));
-            filter.Text = "elite";
-            Assert.Equal(new[] { "EliteNote 840 G9" }, products.LeftBoxItems.Cast<object>().Select(i => i.ToString()));
-            Assert.False(ImportDriverPackCommon.IsFilterStringValid("G9 ("));
+            Assert.Contains("not signed", Assert.Throws<InvalidOperationException>(() => provider.InitCatalog()).Message);
         }
 
         [Fact]

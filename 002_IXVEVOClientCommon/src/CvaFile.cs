@@ -55,7 +55,7 @@ namespace IXVEVO.Client.Common
             {
                 // StreamReader detects a byte-order mark. CurrentEncoding becomes UTF-8 only after
                 // a read that found a UTF-8 mark, so the encoding is taken after ReadToEnd; a file
-                // with no mark stays on the default encoding and is left alone.
+                // with no mark stays ASCII and is left alone.
                 using (StreamReader sr = new StreamReader(fileSpec, Encoding.ASCII))
                 {
                     allText = sr.ReadToEnd();
@@ -167,7 +167,7 @@ namespace IXVEVO.Client.Common
         {
             string filename;
 
-            // When the path has no backslash, LastIndexOf gives -1 and the whole string is kept. A
+            // When the path has no backslash or slash, LastIndexOfAny gives -1 and the whole string is kept. A
             // name without a dot makes the second Substring throw.
             filename = strCVAFileName.Substring(strCVAFileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
             filename = filename.Substring(0, filename.LastIndexOf("."));

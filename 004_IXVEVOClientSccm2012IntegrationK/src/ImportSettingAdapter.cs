@@ -39,7 +39,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                                 platform = product.PlatformObj,
                                 DriverList = product.GetSelectedDriverList(),
                                 DoCreateDriverpaq = setting.ImportOptn,
-                                DriverPackageName = setting.Name,
+                                DriverPackageName = string.IsNullOrEmpty(setting.Name) ? null : setting.Name,
                                 DriverPackageVersion = setting.Version,
                                 DriverPackageDescription = setting.Comment,
                                 UseSPNumAsCategory = setting.UseSoftpaqNumber,

@@ -11,8 +11,6 @@ using IXVEVO.Client.Sccm2012.IntegrationKit.Properties;
 using IXVEVO.Common.Utilities;
 using Serilog;
 
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("IXVEVO.Tests")]
-
 namespace IXVEVO.Client.Catalog
 {
     /// <summary>
