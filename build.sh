@@ -24,8 +24,10 @@ export MONO_IOMAP=all
 export TEMP=${TEMP:-$(mktemp -d)}
 export TMP=${TMP:-$TEMP}
 RUNNER=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472)/xunit.console.exe
-# The tests trust their test roots in the current user's certificate store: this run's own HOME.
+# The tests trust their test roots in the current user's certificate store and write the kit's
+# registry settings: both below this run's own HOME.
 export HOME=$(mktemp -d)
+export MONO_REGISTRY_PATH=$HOME/registry
 set +e
 xvfb-run -a mono "$RUNNER" bin/IXVEVO.Tests.dll -noshadow -parallel none > bin/test-output.txt 2>&1
 rc=$?

@@ -65,10 +65,6 @@ namespace IXVEVO.Tests
                 File.Copy(file, Path.Combine(server, file.Substring(samples.Dir.Length + "/server/".Length)));
             }
             new Signing(Path.Combine(samples.Dir, "keys")).Trust();
-            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-            {
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "ixvevo-registry-" + Process.GetCurrentProcess().Id));
-            }
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\IXVEVO\Client\ConfigMgr Integration Kit"))
             {
                 key.SetValue("DriverPackCatalogLocation", server + Path.DirectorySeparatorChar);

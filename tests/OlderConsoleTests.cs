@@ -41,10 +41,6 @@ namespace IXVEVO.Tests
             Run("bash", Samples, Install, scratch, Path.Combine(scratch, "keys"));
             new Signing(Path.Combine(scratch, "keys")).Trust();
 
-            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-            {
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "ixvevo-registry-" + Process.GetCurrentProcess().Id));
-            }
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\SMS\Deployment\IXVEVO\Client"))
             {
                 key.SetValue("InstallationDirectory", Install);

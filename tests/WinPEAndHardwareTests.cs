@@ -41,10 +41,6 @@ namespace IXVEVO.Tests
                 + "</site>");
             connection = InMemorySite.Load(Path.Combine(scratch, "site.xml")).Connect();
 
-            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-            {
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "ixvevo-registry-" + Process.GetCurrentProcess().Id));
-            }
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\ConfigMgr\AdminUI"))
             {
                 key.SetValue("AdminUILog", Path.Combine(scratch, "logs"));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -66,10 +65,6 @@ namespace IXVEVO.Tests
             signing.Trust();
             File.WriteAllText(Path.Combine(dir, "IXVEVOClientDriverPackCatalogUpdate.xml"),
                 "<NewDataSet><ProductCatalog><CatalogSha256>" + CryptographyHelper.GetSHA256Hash(Archive) + "</CatalogSha256></ProductCatalog></NewDataSet>");
-            if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
-            {
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "ixvevo-registry-" + Process.GetCurrentProcess().Id));
-            }
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\IXVEVO\Client\ConfigMgr Integration Kit"))
             {
                 key.SetValue("DriverPackCatalogLocation", Archive);
