@@ -14,7 +14,7 @@ namespace IXVEVO.Client.CommonControls
         /// <summary>
         /// Constructor
         /// </summary>
-        private CustomButton()
+        public CustomButton()
         {
             // Every size change, including the first layout, runs the rescale below.
             this.Resize += new EventHandler(this.CustomButton_Resize);
