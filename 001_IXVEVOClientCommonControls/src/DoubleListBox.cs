@@ -433,6 +433,7 @@ namespace IXVEVO.Client.CommonControls
         /// <param name="e">Event option</param>
         private void listBoxRight_DoubleClick(object sender, EventArgs e)
         {
+            this.GenerateBeforeItemMovedEvent();
             this.MoveItems(this.listBoxRight, this.listBoxLeft);
             this.GenerateItemMovedEvent();
         }
