@@ -92,10 +92,10 @@ namespace IXVEVO.Client.Common
 
         private string GetOriginalCVAFileSpec(string fileSpec)
         {
-            // Every dot in the whole path gets ".original." inserted, not only the one before the
-            // extension. For example, C:\sp\sp123.cva becomes C:\sp\sp123.original.cva, but a dot
-            // in a folder name is changed too.
-            string tempFileName = fileSpec.Replace(".", ".original.");
+            // Every dot in the file name gets ".original." inserted, not only the one before the
+            // extension. For example, C:\sp\sp123.cva becomes C:\sp\sp123.original.cva. Folder
+            // names are left as they are.
+            string tempFileName = Path.Combine(Path.GetDirectoryName(fileSpec), Path.GetFileName(fileSpec).Replace(".", ".original."));
 
             return tempFileName;
         }
@@ -325,7 +325,7 @@ namespace IXVEVO.Client.Common
                     valueSectionBuffSize = valueSectionBuffSize * 2;
                 }
 
-                ret = System.Text.Encoding.ASCII.GetString(valueSectionBuff, 0,
+                ret = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(valueSectionBuff, 0,
                     valueSectionSize);
 
                 int i = 0;
@@ -338,6 +338,8 @@ namespace IXVEVO.Client.Common
                     // value.
                     if (temp.Length > 0)
                     {
+                        byte[] titleBytes = System.Text.Encoding.GetEncoding("iso-8859-1").GetBytes(temp);
+                        temp = GetLocalizedASCIIString(langCode, titleBytes, titleBytes.Length);
                         valueHashOut[langCode.ToLower()] = temp;
                     }
                     value = GetToken(ret, new Char[] { (char)0 }, ++i);
@@ -1796,14 +1798,14 @@ namespace IXVEVO.Client.Common
             else // Find the file name just after "/i " (/install) or "/x" (/uninstall) switch
             {
                 int endIndx = silentInstallLine.Length;
-                // The name starts after the last space before ".msi". Everything to the end of the
-                // line is returned, including any later switches.
+                // The name starts after the last space before ".msi" and ends with ".msi", so any
+                // later switches are left out.
                 int strIndx2 = silentInstallLine.LastIndexOf(" ", strIndx);
                 if (strIndx2 < 0)
                 {
                     return string.Empty;
                 }
-                return silentInstallLine.Substring(strIndx2+1);
+                return silentInstallLine.Substring(strIndx2 + 1, strIndx + 3 - strIndx2);
             }
         }
 
