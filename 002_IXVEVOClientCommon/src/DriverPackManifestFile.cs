@@ -158,9 +158,9 @@ namespace IXVEVO.Client.Common
 
                 settings.ValidationFlags |= System.Xml.Schema.XmlSchemaValidationFlags.ReportValidationWarnings;
                 // ProcessSchemaLocation lets the reader follow the xsi location in the file
-                // itself; the schema path resolved above is only checked for existence and is not
-                // given to the reader.
+                // itself; the schema path resolved above is also given to the reader.
                 settings.ValidationFlags |= System.Xml.Schema.XmlSchemaValidationFlags.ProcessSchemaLocation;
+                settings.Schemas.Add(null, this.SchemaFilePathName);
                 settings.ValidationEventHandler += new ValidationEventHandler(XmlValidationHandler);
 
                 XmlReader reader = XmlReader.Create(FilePathName, settings);
