@@ -64,11 +64,12 @@ namespace IXVEVO.Client.Common
             settings.ValidationFlags |= System.Xml.Schema.XmlSchemaValidationFlags.ReportValidationWarnings;
             settings.ValidationEventHandler += new ValidationEventHandler(ValidationCallBack);
 
-            // The reader is never closed, so the file stays open until the reader is collected.
+            // The reader is closed when reading ends, including when reading throws.
             // Malformed XML throws XmlException out of IsValid instead of returning false.
-            XmlReader reader = XmlReader.Create(this.fileSpec, settings);
-
-            while (reader.Read()) ;
+            using (XmlReader reader = XmlReader.Create(this.fileSpec, settings))
+            {
+                while (reader.Read()) ;
+            }
 
             return isOK;
         }
