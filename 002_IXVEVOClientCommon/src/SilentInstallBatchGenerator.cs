@@ -177,9 +177,9 @@ namespace IXVEVO.Client.Common
 				// master script.
 				if (File.Exists(Path.Combine(softpaqPath, "install.cmd")))
 				{
-					// The name is taken from the first seven characters of the InstallAll.cmd
-					// path, not of softpaqPath, so every entry gets the same prefix.
-					string softpaqNumber = extractSoftpaqName(path);
+					// The name is taken from the first seven characters of the package folder
+					// name in softpaqPath.
+					string softpaqNumber = extractSoftpaqName(Path.GetFileName(softpaqPath.TrimEnd('\\', '/')));
 
 					w.WriteLine("echo Installing " + softpaqNumber);
 
