@@ -262,13 +262,13 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     driverIndex++;
                 }
 
-                if (driverIndex >= importSettings.DriverConfigs.Count) break;
+                if (driverIndex >= importSettings.SoftwareConfigs.Count) break;
 
                 SoftwarePackInput softwarePackInput = new SoftwarePackInput
                 {
                     StepName = sccmServerConnection.GetInstance("SMS_Package.PackageID='" + currSoftwarePackID.Key + "'")["Name"].StringValue,
                     SoftwarePackID = currSoftwarePackID.Key,
-                    SelectedPlatforms = new List<string> { importSettings.DriverConfigs[driverIndex].platform.SystemID },
+                    SelectedPlatforms = new List<string> { importSettings.SoftwareConfigs[driverIndex].platform.SystemID },
                     Programs = currSoftwarePackID.Value,
                     Description = sccmServerConnection.GetInstance("SMS_Package.PackageID='" + currSoftwarePackID.Key + "'")["Description"].StringValue
                 };
