@@ -520,6 +520,19 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             backgroundWorkerDownloadImportDriver.DoWork -= new DoWorkEventHandler(WorkerThread);
             backgroundWorkerDownloadImportDriver.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(OnWorkerThreadEnd);
             Log.Information(string.Format("Action {0} done.", sccmActionName));
+            if (e.Error != null)
+            {
+                Log.Error(e.Error, string.Format("Action {0} failed.", sccmActionName));
+                if (progressDialog != null)
+                {
+                    progressDialog.AllowClose = true;
+                    progressDialog.Close();
+                    progressDialog = null;
+                }
+                MessageBox.Show(string.Format(IXVEVO.Client.Sccm2012.IntegrationKit.Properties.Resources.errorImportingDrivers, e.Error.Message), IXVEVO.Client.Sccm2012.IntegrationKit.Properties.Resources.genericError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                sccmWorker = null;
+                return;
+            }
             ShowFinalReport();
             sccmWorker = null;
         }
