@@ -97,13 +97,13 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                     string tsId = CreateTaskSequence(tsInParams, out distributionStatus);
                     // In DownloadOnly mode an empty ID is expected, so this is never treated as
                     // failure. In other modes it fails only when there is both no ID and no
-                    // distribution success. Error stays null here, so the caller sees no exception
-                    // for this failure.
+                    // distribution success. Any exception already stored is kept, so the caller
+                    // sees an error for this failure.
                     if (tsInParams.Mode != TaskSequenceMode.DownloadOnly && 
                         (string.IsNullOrEmpty(tsId) && distributionStatus == false))
                     {
                         Log.Information("Failed the operation: " + this.operation + ".");
-                        this.Error = null;
+                        this.Error = this.Error ?? new InvalidOperationException("Failed the operation: " + this.operation + ".");
                     }
                     else
                     {
@@ -357,6 +357,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
             }
             catch (Exception e)
             {
+                Error = e;
                 Log.Error("Failed to add to the existing TasksequenceID " + inParams.TaskSequenceID + " With the error " + e.Message);
             }
 
@@ -384,10 +385,10 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
             {
                 SupportKit.DeleteSingleTaskSequence(packageId);
             }
-            // This returns the ID that was saved, which may be the package just deleted above. In
-            // AddToExistingTaskSequence, that return value becomes the target of the later
+            // This returns the original task sequence ID, never a temporary package deleted above.
+            // In AddToExistingTaskSequence, that return value becomes the target of the later
             // software step insertion.
-            return packageId;
+            return taskSequenceID;
         }
 
 
