@@ -253,6 +253,22 @@ namespace IXVEVO.Tests
         }
 
         [Fact]
+        public void DownloadAndImport_StopsAtARefusedDriverPackWhenNotToContinueOnErrors()
+        {
+            File.AppendAllText(Path.Combine(server, "softpaq", "sp140901.exe"), "changed");
+
+            ImportSettings settings = Finish(DownloadAndImport, false, d => true, s => false, page =>
+            {
+                Field<CheckBox>(Field<Control>(page, "driverImportSettings"), "checkBoxContinueOnErrors").Checked = false;
+                Field<RadioButton>(page, "radioButtonDonotAdd").Checked = true;
+            }, "8a1f", "8b3c");
+
+            Assert.Equal(DownloadImportStatus.Error, settings.DriverConfigs[0].DriverImportStatus);
+            Assert.NotEqual(DownloadImportStatus.Success, settings.DriverConfigs[1].DriverImportStatus);
+            Assert.Empty(Query("SELECT * FROM SMS_DriverPackage"));
+        }
+
+        [Fact]
         public void CreateDriverPack_MakesADriverPackageOfTheChosenDriversOfEachPlatform()
         {
             ImportSettings settings = Finish(CreateAndImport, false, d => d == "sp140102" || d == "sp140104", s => false, "8a1f", "8b3c");

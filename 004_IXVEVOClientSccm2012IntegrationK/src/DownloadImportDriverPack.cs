@@ -203,7 +203,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                                     if (importDriverPack.Error != null || importDriverPack.ImportedDriverPack == null)
                                     {
                                         Log.Error("Failed to import the driver pack " + driverPackDataObject.Id + ", path=" + driverPackFilePath);
-                                        driverPackDataObject.Errors.Add(importDriverPack.Error.Message);
+                                        driverPackDataObject.Errors.Add(importDriverPack.Error?.Message ?? "Failed to import the driver pack " + driverPackDataObject.Id + ".");
                                         driverPackDataObject.Status = DownloadImportStatus.ImportFailed;
                                         
                                         driverConfig.DriverImportStatus = driverPackDataObject.Status;
@@ -217,7 +217,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                                         }
                                         Log.Information("Continue on error is not set. Hence, stop the downloading and importing process when this error is encountered.");
                                         RemoveDownloadedDriverPack(downloadFileSpec);
-                                        throw importDriverPack.Error;
+                                        throw importDriverPack.Error ?? new WELTETRAException("Failed to import the driver pack " + driverPackDataObject.Id + ".");
                                     }
 
                                     // The package ID is read from the imported driver package. It
@@ -313,13 +313,17 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                         {
                             Log.Error(ex.Message.ToString());
                             driverConfig.DriverImportStatus = DownloadImportStatus.Error;
+                            if (!continueOnError)
+                            {
+                                throw;
+                            }
                         }
                         finally
                         {
-                            // This deletes every file downloaded for this config, which includes
-                            // files reused by earlier configs. A later config sharing a file then
-                            // falls through to validation with no file present.
+                            // This deletes every file downloaded for this config and clears the
+                            // list, so a later config sharing a file downloads it again.
                             removeAllCurrentSessionDownloadedSoftpaqs(downloadedFileSpecList);
+                            downloadedFileSpecList.Clear();
                         }
                         
                         if (ids.Length > 0)
