@@ -220,28 +220,37 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     }
                 }
 
-                AddUpdate(new ProgressDialogUpdateEventArgs(new ProgressBarUpdateEventArgs(-1, ProgressBarStyle.Marquee), Properties.Resources.cleaningUp));
-
-                // remove the driver download folder
-                if (Directory.Exists(tempDirPath))
+                try
                 {
-                    try
+                    AddUpdate(new ProgressDialogUpdateEventArgs(new ProgressBarUpdateEventArgs(-1, ProgressBarStyle.Marquee), Properties.Resources.cleaningUp));
+
+                    // remove the driver download folder
+                    if (Directory.Exists(tempDirPath))
                     {
-                        IO.DirectoryDelete(tempDirPath);
+                        try
+                        {
+                            IO.DirectoryDelete(tempDirPath);
+                        }
+                        catch (Exception e)
+                        {
+                            Log.Error("Warning, after error unable to cleanup temp folder:" + e.ToString());
+                        }
                     }
-                    catch (Exception e)
-                    {
-                        Log.Error("Warning, after error unable to cleanup temp folder:" + e.ToString());
-                    }
+
+                    //clean up
+                    KitUtilities.CleanResidualFiles();
                 }
-
-                //clean up
-                KitUtilities.CleanResidualFiles();
-
-                // This ends the consuming loop in DoWork; without it DoWork would wait forever.
-                // The temp folder delete above is wrapped in a try so a failure there does not
-                // skip this line.
-                updates.CompleteAdding();
+                catch (Exception ex)
+                {
+                    Log.Error("Cleanup after driver processing failed: " + ex.ToString());
+                }
+                finally
+                {
+                    // This ends the consuming loop in DoWork; without it DoWork would wait forever.
+                    // The temp folder delete above is wrapped in a try so a failure there does not
+                    // skip this line.
+                    updates.CompleteAdding();
+                }
             });
 
             // monitor updates if any
