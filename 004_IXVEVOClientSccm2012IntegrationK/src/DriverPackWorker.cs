@@ -274,6 +274,11 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                         catch (Exception ex)
                         {
                             Log.Error(ex.Message.ToString());
+                            if (status == DownloadImportStatus.IN_PROGRESS)
+                            {
+                                status = DownloadImportStatus.IMPORT_FAILED;
+                            }
+                            this.Error = ex;
                             continue;
                         }
                         finally
