@@ -216,6 +216,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             {
                 string targetSourcePath = string.Empty;
                 string sccmDriverPackPath = string.Empty;
+                bool reusedPackageSource = false;
 
                 try
                 {
@@ -318,6 +319,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                         else
                         {
                             targetSourcePath = existingDriverPackObj["PkgSourcePath"].StringValue;
+                            reusedPackageSource = true;
                         }
 
                         Log.Information("Target driver pack path:" + targetSourcePath);
@@ -395,6 +397,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                             else
                             {
                                 targetSourcePath = existingDriverPackObj["PkgSourcePath"].StringValue;
+                                reusedPackageSource = true;
 
                                 // A reused custom pack is emptied first so it ends up holding only
                                 // the drivers imported now.
@@ -649,11 +652,11 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     Log.Error("Failed to import the driver pack. " + e.Message);
 
                     // On failure the driver pack share folder is deleted. Its path is still empty
-                    // if the failure happened before it was set, and for a reused package it is
-                    // that package's existing source path.
+                    // if the failure happened before it was set, and a reused package's existing
+                    // source path is kept.
                     string cleanupString = KitUtilities.GetExtendedLengthPath(targetSourcePath);
 
-                    if (Directory.Exists(cleanupString))
+                    if (!reusedPackageSource && Directory.Exists(cleanupString))
                     {
                         try
                         {
