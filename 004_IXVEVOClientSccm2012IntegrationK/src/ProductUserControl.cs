@@ -32,6 +32,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         private Dictionary<string, List<SoftpaqObject>> driverPacks;
         private bool doCreateDPasSP;
         private bool IsplatformListUpdated;
+        private bool platformFetchPending;
 
         private const string softPaqReleaseNotesColumnName = "View Release Notes";
         private const string RemoveColumnName = "Remove";
@@ -219,8 +220,11 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         /// <param name="e"></param>
         private void BackgroundWorkerOSlist_DoWork(object sender, DoWorkEventArgs e)
         {
-            progressLabelProduct.Text = Properties.Resources.retrieveDataStatus;
-            EnableControls(false);
+            this.Invoke((MethodInvoker)delegate
+            {
+                progressLabelProduct.Text = Properties.Resources.retrieveDataStatus;
+                EnableControls(false);
+            });
             var osList = this.dataModel.GetOSList();
             e.Result = osList;
         }
@@ -232,8 +236,15 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         /// <param name="e"></param>
         private void BackgroundWorkerOSlist_WorkCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            var OsList = e.Result as IList<OperatingSystem>;
-            this.PopulateOSList(OsList);
+            if (e.Error != null)
+            {
+                Log.Error(e.Error.Message);
+            }
+            var OsList = e.Error == null ? e.Result as IList<OperatingSystem> : null;
+            if (OsList != null)
+            {
+                this.PopulateOSList(OsList);
+            }
             // The OS box is enabled only after its items exist, so SelectedIndexChanged cannot
             // fire on an empty list.
             this.comboBoxOS.Enabled = true;
@@ -265,6 +276,13 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         /// <param name="e"></param>
         private void BackgroundWorkerPlatformList_WorkCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (this.platformFetchPending)
+            {
+                this.platformFetchPending = false;
+                this.BackgroundWorkerPlatformList.RunWorkerAsync();
+                return;
+            }
+
             this.ClearAvailablePlatformList();
             // Platforms is null when no OS was selected, and the available list then stays empty.
             if (this.platforms == null)
@@ -512,6 +530,10 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             if (!this.BackgroundWorkerPlatformList.IsBusy)
             {
                 this.BackgroundWorkerPlatformList.RunWorkerAsync();
+            }
+            else
+            {
+                this.platformFetchPending = true;
             }
         }
 
