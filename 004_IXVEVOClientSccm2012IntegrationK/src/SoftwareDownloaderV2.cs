@@ -438,10 +438,10 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                                }
                             }
                             processingTxt.AppendLine("Done processing " + newDriver.Id);
-                            // This sets Ok even after an extraction failure that was allowed to
-                            // continue. The aggregate status at the end therefore does not count
-                            // such failures.
-                            newDriver.Status = DownloadImportStatus.Ok;
+                            // Ok is set only when extraction succeeded, so the aggregate status at
+                            // the end counts extraction failures that were allowed to continue.
+                            if (null != infPaths)
+                                newDriver.Status = DownloadImportStatus.Ok;
                         }
                     }
                 }
@@ -646,7 +646,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                                 }
                             }
                             processingTxt.AppendLine("Done processing " + newDriver.Id);
-                            newDriver.Status = DownloadImportStatus.Ok;
+                            if (null != programPaths)
+                                newDriver.Status = DownloadImportStatus.Ok;
                         }
                     }
                 }
