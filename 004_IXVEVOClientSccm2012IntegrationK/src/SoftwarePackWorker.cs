@@ -53,6 +53,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             ref List<SoftwareConfig> softwareConfigs)
         {
             this.sccmServerConnection = connection;
+            this.progressDialog = progressDialog;
             this.softpaqInfoList = new Dictionary<string, List<string>>();
             this.targetOS = targetOS;
             this.useHttps = settings.UseHttps;
@@ -207,6 +208,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     catch (Exception ex)
                     {
                         Log.Error(ex.Message.ToString());
+                        status = downloadedFileList.Count > 0 ? DownloadImportStatus.PACKAGE_CREATION_FAILED : DownloadImportStatus.DOWNLOAD_FAILED;
                         continue;
                     }
                     finally
