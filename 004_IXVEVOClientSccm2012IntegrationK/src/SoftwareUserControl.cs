@@ -324,6 +324,12 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                 // clears the flag even if an item throws.
                 disableItemChecked = true;
 
+                listViewSoftware.Items.Clear();
+                pageSetting.BiosFirmList.Clear();
+                pageSetting.BiosCount = 0;
+                pageSetting.RequiredList.Clear();
+                pageSetting.RequiredCount = 0;
+
                 foreach (SoftPaqUIobject softwareObj in softwarelist)
                 {
                     var cva = softwareObj.SoftPaqObject;
@@ -433,7 +439,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
 
         private void BackgroundWorkerSoftwareList_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            progressLabelSoftware.Text = Properties.CreateDriverPackStrings.retrievingSoftwareStatus;
+            this.Invoke(new MethodInvoker(delegate { progressLabelSoftware.Text = Properties.CreateDriverPackStrings.retrievingSoftwareStatus; }));
 
             // Invoke is needed because DoWork runs off the UI thread. This blocks Next and Back
             // until the load completes.
@@ -446,6 +452,11 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         {
             // RunWorkerCompleted is raised on the UI thread, so controls can be touched directly
             // from here on.
+            if (e.Error != null)
+            {
+                Log.Error($"Exception loading software list {e.Error.Message}");
+                softwarelist = new List<SoftPaqUIobject>();
+            }
             PopulateSoftwareList();
 
             progressLabelSoftware.Text = Properties.CreateDriverPackStrings.selectSoftwarePrompt;
@@ -732,9 +743,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             searchUpdateForm.SetUpdateList(softwareListBox);
             searchUpdateForm.ShowDialog(this);
 
-            foreach (var item in softwareListBox.Items)
+            for (int index = 0; index < softwareListBox.Items.Count; index++)
             {
-                int index = softwareListBox.Items.IndexOf(item);
                 // Results are written back by position, so the row order must not change while the
                 // dialog is open. Setting Checked here is not suppressed, so each change goes
                 // through listViewSoftware_ItemChecked and updates the model, the filter boxes and
