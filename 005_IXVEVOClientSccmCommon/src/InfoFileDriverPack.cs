@@ -295,7 +295,7 @@ namespace IXVEVO.Client.SccmCommon
             string description = cva.GetDescription("us");
             // Appends to message, but the title and version checks below replace message, so only
             // the last failure may remain.
-            if (description.Length == 0)
+            if (string.IsNullOrEmpty(description))
             {
                 message = message + Properties.Resources.cvaNoUsLanguageDescription;
                 isValid = false;
