@@ -84,9 +84,9 @@ namespace IXVEVO.Client.SccmCommon
             var distributionPoints = new Dictionary<string, string>();
             try
             {
-                // A null site code escapes to null, and concatenating null gives an empty string,
-                // so the query then asks for SiteCode='' rather than for every site.
-                var queryString = "SELECT * FROM SMS_SystemResourceList WHERE RoleName='SMS Distribution Point' AND SiteCode='" + EscapeWqlValue(siteCode) +"'";
+                // A null site code leaves out the site filter, so the query asks for the
+                // distribution points of every site.
+                var queryString = "SELECT * FROM SMS_SystemResourceList WHERE RoleName='SMS Distribution Point'" + (siteCode == null ? string.Empty : " AND SiteCode='" + EscapeWqlValue(siteCode) + "'");
 
                 Log.Information("Running query to select distribution points." + queryString);
                 var response = connection.QueryProcessor.ExecuteQuery(queryString);
@@ -295,6 +295,7 @@ namespace IXVEVO.Client.SccmCommon
                         itemID = itemObject[@"CI_UniqueID"].StringValue;
                         break;
                     case ContainerItemType.Package:
+                    case ContainerItemType.OperatingSystemInstallPackage:
                     case ContainerItemType.ImagePackage:
                     case ContainerItemType.BootImagePackage:
                     case ContainerItemType.TaskSequencePackage:
