@@ -1783,8 +1783,8 @@ namespace IXVEVO.Client.SccmIntegrationKit
                 return true;
             }
 
-            // Only check that something is selected.
-            if (comboBox.SelectedIndex >= 0)
+            // Only check that something is selected, other than a leading prompt item.
+            if (comboBox.SelectedIndex >= (isFirstSelectionPrompt ? 1 : 0))
             {
                 return true;
             }
