@@ -109,14 +109,17 @@ namespace IXVEVO.Client.SccmIntegrationKit
 				}
 
 				//Disable all the controls
-				NameBox.Enabled = false;
-				DescriptionBox.Enabled = false;
-				ActionSetButton.Enabled = false;
-				ActionResetButton.Enabled = false;
-				ActionRebootButton.Enabled = false;
-				CredentialsNameBox.Enabled = false;
-				CredentialsPasswordBox.Enabled = false;
-				CredentialsPassword2Box.Enabled = false;
+				if (CredentialsPassword2Box != null)
+				{
+					NameBox.Enabled = false;
+					DescriptionBox.Enabled = false;
+					ActionSetButton.Enabled = false;
+					ActionResetButton.Enabled = false;
+					ActionRebootButton.Enabled = false;
+					CredentialsNameBox.Enabled = false;
+					CredentialsPasswordBox.Enabled = false;
+					CredentialsPassword2Box.Enabled = false;
+				}
 			}
 		}
 
@@ -529,10 +532,9 @@ namespace IXVEVO.Client.SccmIntegrationKit
 			{
 				return wqlStringText;
 			}
-			// "Tools 'A'\B" becomes "Tools ''A''\\B", and each "_" becomes "[_]". An empty or null
+			// "Tools 'A'\B" becomes "Tools ''A''\\B". An empty or null
 			// input is returned unchanged.
 			wqlStringText = wqlStringText.Replace("\\", "\\\\");
-			wqlStringText = wqlStringText.Replace("_", "[_]");
 			wqlStringText = wqlStringText.Replace("'", "''");
 
 			return wqlStringText;
