@@ -132,6 +132,18 @@ namespace IXVEVO.Tests
             Assert.Equal("RunBCU.cmd", step["Script"].StringValue);
             Assert.Equal("/SetConfig:\"Config" + Path.DirectorySeparatorChar + "Boot.repset\"", step["Parameter"].StringValue);
             Assert.Equal("0", step["ConfigurationType"].StringValue);
+
+            // Reopened, a saved step selects its file again, also one whose name holds the folder's name.
+            File.WriteAllText(Path.Combine(config, "SecureBootConfig.repset"), "BIOSConfig 1.0\r\nSecure Boot\r\n\t*Enable\r\n");
+            step["Parameter"].StringValue = "/SetConfig:\"Config" + Path.DirectorySeparatorChar + "SecureBootConfig.repset\"";
+            using (var editor = new Form())
+            {
+                var page = new HPClientHWConfigActionControl(new SmsPageData { ConnectionManager = connection, ProviderObject = step });
+                page.InitializePageControl();
+                editor.Controls.Add(page);
+                editor.Show();
+                Assert.Equal("SecureBootConfig.repset", Field<ComboBox>(page, "configFileDropdown").SelectedItem.ToString());
+            }
         }
 
         private List<IResultObject> Query(string wql)

@@ -981,7 +981,10 @@ namespace IXVEVO.Client.SccmIntegrationKit
                         // become \a.pol, then loses the separator to become a.pol, which matches
                         // the display name in the file list. Because all separators are stripped,
                         // a name that held a subfolder comes back flattened into one name.
-                        configFileName = configFileName.Replace(KitSccmData.BCUConfigFolder, "");
+                        if (configFileName.StartsWith(KitSccmData.BCUConfigFolder, StringComparison.Ordinal))
+                        {
+                            configFileName = configFileName.Substring(KitSccmData.BCUConfigFolder.Length);
+                        }
                         configFileName = configFileName.Replace(Path.DirectorySeparatorChar.ToString(), "");
                     }
                 }
