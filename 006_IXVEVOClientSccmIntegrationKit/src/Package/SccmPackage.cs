@@ -643,9 +643,10 @@ namespace IXVEVO.Client.SccmIntegrationKit.Package
             foreach (DirectoryInfo subDir in dir.GetDirectories())
             {
                 SimpleLog.WriteDebugLog("checking " + subDir.FullName, log);
-                // Result is overwritten for every subdirectory, so the value returned reflects the
-                // last child. A DoNotRemoveDir from any child still marks this level as kept, and
-                // that keep travels up, so every ancestor of a protected directory survives.
+                // Result is overwritten for every subdirectory, but a kept directory returns
+                // DoNotRemoveDir whatever the last child gave. A DoNotRemoveDir from any child
+                // marks this level as kept, and that keep travels up, so every ancestor of a
+                // protected directory survives.
                 result = DeleteDirectory(subDir.FullName);
                 if (result == DeleteDirResult.DoNotRemoveDir)
                 {
@@ -691,6 +692,7 @@ namespace IXVEVO.Client.SccmIntegrationKit.Package
                     SimpleLog.WriteDebugLog("exception thrown while trying to remove file.", log);
                     return DeleteDirResult.ErrorDelete;
                 }
+                result = DeleteDirResult.DoNotRemoveDir;
             }
 
             return result;
