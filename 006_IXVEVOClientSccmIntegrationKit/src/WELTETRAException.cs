@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace IXVEVO.Client.SccmIntegrationKit
 {
@@ -11,5 +12,6 @@ namespace IXVEVO.Client.SccmIntegrationKit
 		public WELTETRAException() : base() { }
 		public WELTETRAException(string message) : base(message) { }
 		public WELTETRAException(string message, Exception innerException) : base(message, innerException) { }
+		protected WELTETRAException(SerializationInfo info, StreamingContext context) : base(info, context) { }
     }
 }
