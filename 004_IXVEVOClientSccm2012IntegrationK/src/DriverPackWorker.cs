@@ -315,9 +315,19 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                         }
                     }
 
-                    KitUtilities.CleanResidualFiles();
-                    // Ends the GetConsumingEnumerable loop on the caller's thread.
-                    updates.CompleteAdding();
+                    try
+                    {
+                        KitUtilities.CleanResidualFiles();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error("Cleanup after driver processing failed: " + ex.ToString());
+                    }
+                    finally
+                    {
+                        // Ends the GetConsumingEnumerable loop on the caller's thread.
+                        updates.CompleteAdding();
+                    }
                 });
 
 

@@ -243,10 +243,20 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     }
                 }
 
-                KitUtilities.CleanResidualFiles();
-                // Releases the consuming loop below; if it were skipped, DoWork would block
-                // forever.
-                updates.CompleteAdding();
+                try
+                {
+                    KitUtilities.CleanResidualFiles();
+                }
+                catch (Exception ex)
+                {
+                    Log.Error("Cleanup after software processing failed: " + ex.ToString());
+                }
+                finally
+                {
+                    // Releases the consuming loop below; if it were skipped, DoWork would block
+                    // forever.
+                    updates.CompleteAdding();
+                }
 
             });
 
