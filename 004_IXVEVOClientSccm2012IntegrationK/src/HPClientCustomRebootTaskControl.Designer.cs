@@ -90,14 +90,17 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             catch (Exception ex)
             {
                 Log.Error(string.Format("{0}: {1}", MethodBase.GetCurrentMethod().Name, ex.Message));
-                NameBox.Enabled = false;
-                DescriptionBox.Enabled = false;
-                ActionSetButton.Enabled = false;
-                ActionResetButton.Enabled = false;
-                ActionRebootButton.Enabled = false;
-                CredentialsNameBox.Enabled = false;
-                CredentialsPasswordBox.Enabled = false;
-                CredentialsPassword2Box.Enabled = false;
+                if (CredentialsPassword2Box != null)
+                {
+                    NameBox.Enabled = false;
+                    DescriptionBox.Enabled = false;
+                    ActionSetButton.Enabled = false;
+                    ActionResetButton.Enabled = false;
+                    ActionRebootButton.Enabled = false;
+                    CredentialsNameBox.Enabled = false;
+                    CredentialsPasswordBox.Enabled = false;
+                    CredentialsPassword2Box.Enabled = false;
+                }
             }
         }
 
@@ -444,7 +447,6 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             {
                 return wqlStringText;
             }
-            wqlStringText = wqlStringText.Replace("_", "[_]");
             wqlStringText = wqlStringText.Replace("'", "''");
             return wqlStringText;
         }
