@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace IXVEVO.Client.SccmCommon {
     /// <summary>
@@ -28,6 +29,13 @@ namespace IXVEVO.Client.SccmCommon {
         /// <param name="innerException">Wrap inner Exception</param>
         public WELTETRAException(String message, Exception innerException) 
             : base(message, innerException) {
+        }
+
+        /// <summary>
+        /// Constructor used when the exception is deserialized
+        /// </summary>
+        protected WELTETRAException(SerializationInfo info, StreamingContext context)
+            : base(info, context) {
         }
     }
 }
