@@ -107,7 +107,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
 
         private void BackgroundWorkerDriverList_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            progressLabelDriver.Text = Properties.CreateDriverPackStrings.retrievingDriverStatus;
+            this.Invoke(new MethodInvoker(delegate { progressLabelDriver.Text = Properties.CreateDriverPackStrings.retrievingDriverStatus; }));
             this.Invoke(new MethodInvoker(delegate { EnableControls(false); }));
             ProductData currProduct = DataModel.GetProductAtIndex(dataIndex);
             this.Invoke(new MethodInvoker(delegate { labelPlatformName.Text = currProduct.PlatformObj.Name; }));
@@ -117,6 +117,11 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
 
         private void BackgroundWorkerDriverList_WorkCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                Log.Error($"Exception loading driver list {e.Error.Message}");
+                driverlist = new List<SoftPaqUIobject>();
+            }
             try
             {
                 disableItemChecked = true;
