@@ -163,17 +163,17 @@ namespace IXVEVO.Client.Common
                 settings.Schemas.Add(null, this.SchemaFilePathName);
                 settings.ValidationEventHandler += new ValidationEventHandler(XmlValidationHandler);
 
-                XmlReader reader = XmlReader.Create(FilePathName, settings);
-                // This must be set after the reader is created and before Read, because the
-                // handler only ever lowers it to false.
-                isValidXml = true;
+                // The reader is closed when reading ends, including when reading throws.
+                using (XmlReader reader = XmlReader.Create(FilePathName, settings))
+                {
+                    // This must be set after the reader is created and before Read, because the
+                    // handler only ever lowers it to false.
+                    isValidXml = true;
 
-                while (reader.Read());
+                    while (reader.Read());
+                }
 
                 errorMessage = message.ToString();
-                // If Read throws, the catch block runs without closing the reader, so the file
-                // handle stays open until collected.
-                reader.Close();
 
                 return isValidXml;
             }
