@@ -24,7 +24,7 @@ namespace IXVEVO.Client.SccmCommon
     public static void DisplayNiceErrorMessageBox(Exception exception, string windowTitle, IWin32Window parent = null)
     {
       string errorMessage = string.Empty;
-      if(((object) exception.GetType()==(object) typeof (WELTETRAException))||((object) exception.GetType()==(object) typeof (SccmCommonException)))
+      if(exception.GetType() == typeof(WELTETRAException) || exception.GetType() == typeof(SccmCommonException))
       {
         errorMessage = ErrorStrings.errorWhileProcessingGeneric+exception.Message;
       }
@@ -37,7 +37,7 @@ namespace IXVEVO.Client.SccmCommon
         else
         {
           errorMessage = ErrorStrings.internalError;
-          errorMessage = string.Format(Resources.errorMessageInternalErrorTemplate,(object) errorMessage,(object) new KitRegistryInfo().GetLogDirectoryTemp());
+          errorMessage = string.Format(Resources.errorMessageInternalErrorTemplate,errorMessage,new KitRegistryInfo().GetLogDirectoryTemp());
         }
       }
       KitUtilities.ShowErrorMessageBox(parent,errorMessage,windowTitle);
@@ -46,13 +46,13 @@ namespace IXVEVO.Client.SccmCommon
     public static void DisplayNiceErrorMessageBox(Exception exception, string windowTitle, string generalStep, string logLocation, IWin32Window parent = null)
     {
       string message = string.Empty;
-      if (((object) exception.GetType()==(object) typeof (WELTETRAException))||((object) exception.GetType()==(object) typeof (SccmCommonException)))
+      if (exception.GetType() == typeof(WELTETRAException) || exception.GetType() == typeof(SccmCommonException))
         message = ErrorStrings.errorWhileProcessingGeneric+exception.Message;
       else if (SccmOperations.IsObjectVersionMismatchException(exception))
         message = ErrorStrings.errorObjectVersionMismatch;
       else
-        message = string.Format(ErrorStrings.currentStepExceptionTemplate,(object) generalStep,(object) exception.Message);
-      string str = string.Format(ErrorStrings.seeLogFileMessage,(object) logLocation);
+        message = string.Format(ErrorStrings.currentStepExceptionTemplate,generalStep,exception.Message);
+      string str = string.Format(ErrorStrings.seeLogFileMessage,logLocation);
       string errorMessage = message+"\n\n"+str;
       KitUtilities.ShowErrorMessageBox(parent,errorMessage,windowTitle);
     }
@@ -95,7 +95,7 @@ namespace IXVEVO.Client.SccmCommon
         return "x86"+str;
       if (architecture == "x64")
         return "x64" + str;
-      return (string)null;
+      return null;
     }
 
     public static string GetPEDriverDirectory(string softpaqDir, string architecture, string peVersion = null)
@@ -108,13 +108,13 @@ namespace IXVEVO.Client.SccmCommon
         return string.Empty;
       if (!KitSccmOperations.IsOSArchitectureSupported(architecture))
         return string.Empty;
-      string str1 = GetPESubDirectoryName(architecture,string.Empty);
+      string subDirectoryPrefix = GetPESubDirectoryName(architecture,string.Empty);
       if (peVersion != string.Empty)
-        str1 += peVersion;
-      foreach (string path1 in Directory.GetDirectories(directories[0]))
+        subDirectoryPrefix += peVersion;
+      foreach (string subDirectory in Directory.GetDirectories(directories[0]))
       {
-        if (new DirectoryInfo(path1).Name.StartsWith(str1, StringComparison.CurrentCultureIgnoreCase))
-          return path1;
+        if (new DirectoryInfo(subDirectory).Name.StartsWith(subDirectoryPrefix, StringComparison.CurrentCultureIgnoreCase))
+          return subDirectory;
       }
       return string.Empty;
     }
@@ -122,13 +122,13 @@ namespace IXVEVO.Client.SccmCommon
     public static bool IsDriverPack(string infoFileSpec)
     {
       if (!new FileInfo(infoFileSpec).Exists)
-        throw new FileNotFoundException(string.Format(Resources.fileNotFound,(object) infoFileSpec));
+        throw new FileNotFoundException(string.Format(Resources.fileNotFound,infoFileSpec));
       try
       {
         Log.Information("Checking if the information file is of a supported/valid driver pack.");
         string message = string.Empty;
         bool returnValue = InfoFileDriverPack.IsInformationFileValid(infoFileSpec, out message);
-        Log.Information(string.Format("Valid={0}. Validation message={1}",(object) returnValue,(object) message));
+        Log.Information(string.Format("Valid={0}. Validation message={1}",returnValue,message));
         return returnValue;
       }
       catch(WELTETRAException ex)
@@ -156,16 +156,16 @@ namespace IXVEVO.Client.SccmCommon
 
     public static string GetTargetWinPEVersionFromWinPEDriverPack(string tempFolder)
     {
-      string str1 = GetExtendedLengthPath(tempFolder);
+      string extendedLengthFolder = GetExtendedLengthPath(tempFolder);
       foreach (string architecture in architectureList)
       {
-        string peDriverDirectory = KitUtilities.GetPEDriverDirectory(str1,architecture);
+        string peDriverDirectory = KitUtilities.GetPEDriverDirectory(extendedLengthFolder,architecture);
         if (peDriverDirectory.Length > 0)
         {
-          string str2 = GetPESubDirectoryName(architecture,string.Empty);
-          string str3 = new DirectoryInfo(peDriverDirectory).Name.ToLower().Replace(str2,string.Empty);
-          if (str3.Length > 0)
-            return str3;
+          string subDirectoryPrefix = GetPESubDirectoryName(architecture,string.Empty);
+          string peVersion = new DirectoryInfo(peDriverDirectory).Name.ToLower().Replace(subDirectoryPrefix,string.Empty);
+          if (peVersion.Length > 0)
+            return peVersion;
           return "4";
         }
       }
@@ -177,18 +177,18 @@ namespace IXVEVO.Client.SccmCommon
       List<string> stringList = new List<string>();
       try
       {
-        Log.Information(string.Format("Extracting file {0} to examine the supported architecture(s).",(object) winPEDriverPackFileSpec));
+        Log.Information(string.Format("Extracting file {0} to examine the supported architecture(s).",winPEDriverPackFileSpec));
         for (int index = 0; index < KitSccmOperations.osArchitectures.GetLength(0); ++index)
         {
           string key = KitSccmOperations.osArchitectures[index,0];
           string osArchitecture = KitSccmOperations.osArchitectures[index,1];
-          Log.Information(string.Format("Architecture={0}, architecture value={1}",(object) key,(object) osArchitecture));
+          Log.Information(string.Format("Architecture={0}, architecture value={1}",key,osArchitecture));
           string withinArchive = KitUtilities.GetPESubDirectoryName(key,string.Empty);
-          Log.Information(string.Format("Second level subpath={0}",(object) withinArchive));
+          Log.Information(string.Format("Second level subpath={0}",withinArchive));
           if (new CompressedFileHelper().DoesArchiveContain(winPEDriverPackFileSpec,withinArchive))
             stringList.Add(osArchitecture);
         }
-        Log.Information(string.Format("The number of supported architectures={0}",(object) stringList.Count));
+        Log.Information(string.Format("The number of supported architectures={0}",stringList.Count));
         return stringList;
       }
       catch
@@ -291,7 +291,7 @@ namespace IXVEVO.Client.SccmCommon
       Task.Run(() => downloadResult = dlCVA.DownloadCVAFile(softpaqId,destinationFolder).Result).Wait();
       if(downloadResult != DownloadStatus.DownloadSuccess)
       {
-        Log.Error("Error while trying to get web cva:"+Enum.GetName(typeof (DownloadStatus),(object) downloadResult));
+        Log.Error("Error while trying to get web cva:"+Enum.GetName(typeof (DownloadStatus),downloadResult));
         System.IO.Directory.Delete(destinationFolder,true);
       }
       else
@@ -354,7 +354,7 @@ namespace IXVEVO.Client.SccmCommon
       {
         Log.Information("Verifying that the driver pack softpaq is signed by IXVEVO.");
         if (!new PeEmbeddedSignature().ValidSignedByHp(driverPackFileSpec, false))
-          throw new WELTETRAException(string.Format(ErrorStrings.hpNameFailureTemplate,(object) driverPackFileSpec));
+          throw new WELTETRAException(string.Format(ErrorStrings.hpNameFailureTemplate,driverPackFileSpec));
       }
       Log.Information("Executing extraction for the selected driver pack.");
       string path = GetExtendedLengthPath(targetFolder);
@@ -372,9 +372,9 @@ namespace IXVEVO.Client.SccmCommon
       Log.Information("Extracting the information file.");
       if (!Directory.Exists(targetFolder))
         Directory.CreateDirectory(targetFolder);
-      string folder1 = this.ExtractInfoFileByUsingCompressedFileHelper(driverPackFileSpec, targetFolder);
-      if (folder1.Length > 0)
-        return System.IO.Path.Combine(targetFolder, folder1);
+      string infoFileSpec = this.ExtractInfoFileByUsingCompressedFileHelper(driverPackFileSpec, targetFolder);
+      if (infoFileSpec.Length > 0)
+        return System.IO.Path.Combine(targetFolder, infoFileSpec);
       return string.Empty;
     }
 
@@ -391,8 +391,8 @@ namespace IXVEVO.Client.SccmCommon
         Log.Information("Extracting the information file to: "+targetFolder);
         string[] files = Directory.GetFiles(targetFolder, "*.cva", SearchOption.AllDirectories);
         string str = "";
-        if (((IEnumerable<string>) files).Any<string>())
-          str = ((IEnumerable<string>) files).First<string>();
+        if (files.Any())
+          str = files.First();
         Log.Information("The extracted file=\""+str+"\"");
         return str;
       }
@@ -425,12 +425,12 @@ namespace IXVEVO.Client.SccmCommon
         return listOfInfoFiles;
       }
 
-      string codeKeyExtension = "*.inf";
+      string searchPattern = "*.inf";
       if (lookForOEMFiles)
       {
-        codeKeyExtension = "txtsetup.oem";
+        searchPattern = "txtsetup.oem";
       }
-      string[] infoFilesInCurrentDirectory = System.IO.Directory.GetFiles(path, codeKeyExtension, SearchOption.AllDirectories);
+      string[] infoFilesInCurrentDirectory = System.IO.Directory.GetFiles(path, searchPattern, SearchOption.AllDirectories);
       if (infoFilesInCurrentDirectory.Length != 0)
       {
         listOfInfoFiles.AddRange(infoFilesInCurrentDirectory);
@@ -448,7 +448,7 @@ namespace IXVEVO.Client.SccmCommon
       {
         Log.Information("Verifying the signature of softpaq.");
         if (!new PeEmbeddedSignature().ValidSignedByHp(driverPackFileInfo.FullName, false))
-          throw new WELTETRAException(string.Format(ErrorStrings.hpNameFailureTemplate,(object) driverPackFileInfo.FullName));
+          throw new WELTETRAException(string.Format(ErrorStrings.hpNameFailureTemplate,driverPackFileInfo.FullName));
       }
       if (((downloadInfoFile && NetHelper.IsInternetAccessAvailable()) & softpaqNameConvention))
       {
@@ -462,11 +462,11 @@ namespace IXVEVO.Client.SccmCommon
           }
       }
       Log.Information("Extract the information file from the selected driver pack.");
-      string folder1 = util.ExtractDriverPackInformationFileOnly(driverPackFileInfo.FullName, tempPath);
-      Log.Information(string.Format("The information file from the selected driver pack=\"{0}\"",(object) folder1));
+      string infoFileSpec = util.ExtractDriverPackInformationFileOnly(driverPackFileInfo.FullName, tempPath);
+      Log.Information(string.Format("The information file from the selected driver pack=\"{0}\"",infoFileSpec));
       string message = string.Empty;
-      InfoFileDriverPack infoFromFile = InfoFileDriverPack.GetDriverPackInfo(folder1, out message, useHttps);
-      Log.Information(string.Format("After extracting data from the driver pack information file. {0}",(object) message));
+      InfoFileDriverPack infoFromFile = InfoFileDriverPack.GetDriverPackInfo(infoFileSpec, out message, useHttps);
+      Log.Information(string.Format("After extracting data from the driver pack information file. {0}",message));
       return infoFromFile;
     }
 
@@ -491,17 +491,17 @@ namespace IXVEVO.Client.SccmCommon
     {
       string[] fileExtensions = {".cva",".exe"};
       DirectoryInfo directory = new DirectoryInfo(GetDriverPackCatalogDownloadFolder());
-      foreach (FileInfo file in ((IEnumerable<FileInfo>) directory.GetFiles()).Where(p => fileExtensions.Contains(p.Extension)).ToArray())
+      foreach (FileInfo file in directory.GetFiles().Where(p => fileExtensions.Contains(p.Extension)).ToArray())
       {
         try
         {
           file.Attributes = FileAttributes.Normal;
           File.Delete(file.FullName);
-          Log.Information(string.Format("Information: Successfully removed the file {0}.",(object) file.Name));
+          Log.Information(string.Format("Information: Successfully removed the file {0}.",file.Name));
         }
         catch(Exception ex)
         {
-          Log.Error(string.Format("Warning: Failed to remove the file {0}. Error={1}",(object) file.Name,(object) ex.Message));
+          Log.Error(string.Format("Warning: Failed to remove the file {0}. Error={1}",file.Name,ex.Message));
         }
       }
     }
