@@ -441,9 +441,9 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         {
             // When the product page control cannot be found, validation falls back to the HPB task
             // sequence mode.
-            bool validatingHPBTaskSequence = ProductUserControl == null || ProductUserControl.CreateDriverPackAsSoftwarePack;
+            bool driverPackAsSoftpaq = ProductUserControl == null || ProductUserControl.CreateDriverPackAsSoftwarePack;
             IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence.TaskSequenceWorker worker =
-                new IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence.TaskSequenceWorker(this.ConnectionManager, validatingHPBTaskSequence);
+                new IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence.TaskSequenceWorker(this.ConnectionManager, driverPackAsSoftpaq);
             ImportSettings importSettings = GenerateImportSettings();
             int overwrittenDriverCount; // Number of driver packages overwritten in workflow
             int overwrittenSoftwareCount; // Number of software packages overwritten in workflow

@@ -268,8 +268,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                 //Retrieving taskSequence for Update
                 IResultObject instanceOfSMS_TaskSequencePackage = sccmServerConnection.GetInstance("SMS_TaskSequencePackage.PackageID='" + inParams.TaskSequenceID + "'");
                 TaskSequenceEditor taskSequenceEditor = new TaskSequenceEditor(this.sccmServerConnection, instanceOfSMS_TaskSequencePackage);
-                string actionBeforceType = "";
-                string actionAfterceType = inParams.TaskSequenceID;
+                string anchorStepType = "";
+                string targetTaskSequenceID = inParams.TaskSequenceID;
 
                 List<IResultObject> driverPackStepList = new List<IResultObject>();
                 // addStepbefore tells the editor whether new steps go before or after the step
@@ -285,7 +285,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                         driverPackStepList = generateDrivePackGroupStepList();
                         if (driverPackStepList != null)
                         {
-                            actionBeforceType = "SMS_TaskSequence_ApplyDriverPackageAction";
+                            anchorStepType = "SMS_TaskSequence_ApplyDriverPackageAction";
                         }
                     }
                     else
@@ -294,7 +294,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                         if (driverPackStep != null)
                         {
                             driverPackStepList.Add(driverPackStep);
-                            actionBeforceType = "SMS_TaskSequence_ApplyNetworkSettingsAction";
+                            anchorStepType = "SMS_TaskSequence_ApplyNetworkSettingsAction";
                             addStepbefore = false;
                         }
                     }
@@ -306,7 +306,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                         driverPackStepList = generateDriverPackAsSoftpaqStepList();
                         if (driverPackStepList != null)
                         {
-                            actionBeforceType = "SMS_TaskSequence_DownloadPackageContentAction";
+                            anchorStepType = "SMS_TaskSequence_DownloadPackageContentAction";
                         }
                     }
                     else
@@ -315,7 +315,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                         if (driverPackStep != null)
                         {
                             driverPackStepList.Add(driverPackStep);
-                            actionBeforceType = "SMS_TaskSequence_ApplyNetworkSettingsAction";
+                            anchorStepType = "SMS_TaskSequence_ApplyNetworkSettingsAction";
                             addStepbefore = false;
                         }
                     }
@@ -323,10 +323,10 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
 
                 // driverPackStepList is null when the generator found no inputs, or empty when
                 // every driver pack was missing. In both cases nothing is saved and
-                // actionAfterceType remains the task sequence ID.
+                // targetTaskSequenceID remains the task sequence ID.
                 if (driverPackStepList != null && driverPackStepList.Count > 0)
                 {
-                    actionAfterceType = AddStep(inParams.TaskSequenceID ,driverPackStepList, actionBeforceType, addStepbefore);
+                    targetTaskSequenceID = AddStep(inParams.TaskSequenceID ,driverPackStepList, anchorStepType, addStepbefore);
                 }
                 
                 // The software step lookup uses a TaskSequenceEditor loaded before the driver
@@ -337,8 +337,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                     driverPackStepList = generateSoftwarePackGroupStepList();
                     if (driverPackStepList != null)
                     {
-                        actionBeforceType = "SMS_TaskSequence_InstallSoftwareAction";
-                        AddStep(inParams.TaskSequenceID, driverPackStepList, actionBeforceType, true);
+                        anchorStepType = "SMS_TaskSequence_InstallSoftwareAction";
+                        AddStep(inParams.TaskSequenceID, driverPackStepList, anchorStepType, true);
                     }
 
                 }
@@ -348,9 +348,9 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                     if (softwarePackStep != null)
                     {
                         // The software group is inserted after the setup Windows and ConfigMgr
-                        // step in the package actionAfterceType names. That is the ID returned by
+                        // step in the package targetTaskSequenceID names. That is the ID returned by
                         // the driver insertion, or the original ID if no driver steps were added.
-                        actionAfterceType = addRebootandSoftwareStep(actionAfterceType, softwarePackStep);
+                        targetTaskSequenceID = addRebootandSoftwareStep(targetTaskSequenceID, softwarePackStep);
                     }
 
                 }
@@ -368,18 +368,17 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
             IResultObject instanceOfSMS_TaskSequencePackage = sccmServerConnection.GetInstance("SMS_TaskSequencePackage.PackageID='" + taskSequenceID + "'");
             TaskSequenceEditor taskSequenceEditor = new TaskSequenceEditor(this.sccmServerConnection, instanceOfSMS_TaskSequencePackage);
             IResultObject taskSequence = sccmServerConnection.CreateInstance("SMS_TaskSequence");
-            List<IResultObject> addStep = new List<IResultObject>();
-            addStep = taskSequenceEditor.AddStepInExistingList(driverPackStepList, filter, addStepbefore); 
+            List<IResultObject> addStep = taskSequenceEditor.AddStepInExistingList(driverPackStepList, filter, addStepbefore); 
             taskSequence.SetArrayItems("Steps", addStep);
             Dictionary<string, object> inParams = new Dictionary<string, object>();
             inParams.Add("TaskSequence", taskSequence);
             inParams.Add("TaskSequencePackage", instanceOfSMS_TaskSequencePackage);
 
-            string fileName = sccmServerConnection.ExecuteMethod("SMS_TaskSequencePackage", "SetSequence", inParams)["SavedTaskSequencePackagePath"].StringValue;
+            string savedPackagePath = sccmServerConnection.ExecuteMethod("SMS_TaskSequencePackage", "SetSequence", inParams)["SavedTaskSequencePackagePath"].StringValue;
             // SavedTaskSequencePackagePath holds a WMI object path. The package ID is the quoted
             // value after the first '=', so "SMS_TaskSequencePackage.PackageID=\"X\"" yields X. If
             // the path has no '=' or no quotes, this throws IndexOutOfRangeException.
-            string packageId = fileName.Split('=')[1].Split('"')[1];
+            string packageId = savedPackagePath.Split('=')[1].Split('"')[1];
             // Temp package issue
             if (!string.Equals(packageId, tsInParams.TaskSequenceID))
             {
@@ -445,8 +444,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
             Dictionary<string, object> inParams = new Dictionary<string, object>();
             inParams.Add("TaskSequence", taskSequence);
             inParams.Add("TaskSequencePackage", instanceOfSMS_TaskSequencePackage);
-            string fileName = sccmServerConnection.ExecuteMethod("SMS_TaskSequencePackage", "SetSequence", inParams)["SavedTaskSequencePackagePath"].StringValue;
-            string packageId = fileName.Split('=')[1].Split('"')[1];
+            string savedPackagePath = sccmServerConnection.ExecuteMethod("SMS_TaskSequencePackage", "SetSequence", inParams)["SavedTaskSequencePackagePath"].StringValue;
+            string packageId = savedPackagePath.Split('=')[1].Split('"')[1];
             // Temp package issue
             if (!string.Equals(packageId, taskSequenceID))
             {
@@ -507,20 +506,19 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
 
             taskSequence = sccmServerConnection.CreateInstance("SMS_TaskSequence");
 
-            List<IResultObject> modifiedSteps = new List<IResultObject>();
             List<IResultObject> addSame = new List<IResultObject>()
             {
                 softwareStep
             };
 
-            modifiedSteps = taskSequenceEditor.AddStepInExistingList(addSame, "SMS_TaskSequence_SetupWindowsAndSMSAction", false);
+            List<IResultObject> modifiedSteps = taskSequenceEditor.AddStepInExistingList(addSame, "SMS_TaskSequence_SetupWindowsAndSMSAction", false);
             taskSequence.SetArrayItems("Steps", modifiedSteps);
             Dictionary<string, object> inParams = new Dictionary<string, object>();
             inParams.Add("TaskSequence", taskSequence);
             inParams.Add("TaskSequencePackage", instanceOfSMS_TaskSequencePackage);
 
-            string fileName = sccmServerConnection.ExecuteMethod("SMS_TaskSequencePackage", "SetSequence", inParams)["SavedTaskSequencePackagePath"].StringValue;
-            string packageId = fileName.Split('=')[1].Split('"')[1];
+            string savedPackagePath = sccmServerConnection.ExecuteMethod("SMS_TaskSequencePackage", "SetSequence", inParams)["SavedTaskSequencePackagePath"].StringValue;
+            string packageId = savedPackagePath.Split('=')[1].Split('"')[1];
             // Temp package issue
             if (!string.Equals(packageId, taskSequenceID))
             {
@@ -941,8 +939,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                 List<IResultObject> ifCondOperand = new List<IResultObject>();
                 ifCondOperand.Add(condition1);
                 IResultObject condition2 = sccmServerConnection.CreateEmbeddedObjectInstance("SMS_TaskSequence_Condition");
-                List<IResultObject> resultList = ifCondOperand;
-                condition2.SetArrayItems("Operands", resultList);
+                condition2.SetArrayItems("Operands", ifCondOperand);
                 return condition2;
             }
             catch (Exception)
@@ -998,17 +995,16 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
                         productQuery = productQuery + " " + queryString + " or";
                     }
                 }
-                IResultObject platformcondtn1 = sccmServerConnection.CreateEmbeddedObjectInstance
+                IResultObject platformCondition = sccmServerConnection.CreateEmbeddedObjectInstance
                 ("SMS_TaskSequence_WMIConditionExpression");
-                platformcondtn1["Query"].StringValue = productQuery;
-                platformcondtn1["Namespace"].StringValue = smsNameSpace;
+                platformCondition["Query"].StringValue = productQuery;
+                platformCondition["Namespace"].StringValue = smsNameSpace;
 
                 // Wrap Into IFConditionalExpression object
-                List<IResultObject> plotformCondList = new List<IResultObject>();
-                plotformCondList.Add(platformcondtn1);
+                List<IResultObject> platformConditions = new List<IResultObject>();
+                platformConditions.Add(platformCondition);
                 IResultObject platformCondtnExp = sccmServerConnection.CreateEmbeddedObjectInstance("SMS_TaskSequence_Condition");
-                List<IResultObject> resultList = plotformCondList;
-                platformCondtnExp.SetArrayItems("Operands", resultList);
+                platformCondtnExp.SetArrayItems("Operands", platformConditions);
                 // An empty platform list returns null rather than a condition, so the step runs
                 // with no hardware-model condition. That null is passed straight to
                 // SetSingleItem("Condition").
