@@ -31,7 +31,7 @@ namespace IXVEVO.Client.Common
         /// <summary>
         /// Converts input URL link to http (or *https* when useHttps is true), if the url is something other than 
         /// http then it is modified otherwise the original URL string is returned, the link won't be converted if
-        /// it is a file or unccroll link (https should not be used in those cases).
+        /// it is a file or UNC path link (https should not be used in those cases).
         /// </summary>
         /// <param name="url">Original URL link.</param>
         /// <param name="useHttps">When true, use https instead of http.</param>
@@ -47,7 +47,7 @@ namespace IXVEVO.Client.Common
                 Uri newUrl = new Uri(url);
                 if (newUrl.IsFile || newUrl.IsUnc)
                 {
-                    return url; // file link or unccroll, don't mess with the URL
+                    return url; // file link or UNC path, don't mess with the URL
                 }
                 if (string.Compare(newUrl.Scheme, scheme, true) == 0)
                 {

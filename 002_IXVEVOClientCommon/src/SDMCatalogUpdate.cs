@@ -27,7 +27,7 @@ namespace IXVEVO.Client.Common
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(GetFileSpecification());
             // Throws if the ProductCatalog node or its DateReleased attribute is missing.
-            return xmlDoc.DocumentElement.SelectSingleNode("/NewDataSet/ProductCatalog").Attributes["DateReleased"].Value.ToString();
+            return xmlDoc.DocumentElement.SelectSingleNode("/NewDataSet/ProductCatalog").Attributes["DateReleased"].Value;
         }
         public string GetCatalogArchiveUrl()
         {

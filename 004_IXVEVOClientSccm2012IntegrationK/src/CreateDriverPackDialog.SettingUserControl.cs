@@ -115,15 +115,15 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         /// <returns>True if the selected TS is validated ok</returns>
         private bool ValidateExistingTaskSequence()
         {
-            existingTaskSequence ets = comboBoxTaskSeq.SelectedItem as existingTaskSequence;
+            existingTaskSequence taskSequence = comboBoxTaskSeq.SelectedItem as existingTaskSequence;
             // Passes when there is no selection object. The caller has already rejected
             // SelectedIndex -1.
-            if (ets == null)
+            if (taskSequence == null)
             {
                 return true;
             }
-            string tsName = ets.packageName;
-            string tsID = ets.packageID;
+            string tsName = taskSequence.packageName;
+            string tsID = taskSequence.packageID;
 
             CreateDriverPackDialog createDriverPackDialog = this.FindForm() as CreateDriverPackDialog;
             // When the control is not hosted in a CreateDriverPackDialog, the selection is
@@ -161,12 +161,12 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             foreach (KeyValuePair<string, string> kv in tspackagelist)
             {
                 // note: kv.Key = packageID, kv.Value = packageName
-                existingTaskSequence ets = new existingTaskSequence
+                existingTaskSequence taskSequence = new existingTaskSequence
                 {
                     packageID = kv.Key,
                     packageName = kv.Value
                 };
-                tsList.Add(ets);
+                tsList.Add(taskSequence);
             }
             // Clearing DataSource first makes the combo rebind. Assigning the same list instance
             // again would not refresh the items.
@@ -332,12 +332,12 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             else if (this.radioButtonAddExisting.Checked)
             {
                 taskSequenceArgument.Mode = TaskSequenceMode.AddToExisting;
-                existingTaskSequence ets = comboBoxTaskSeq.SelectedItem as existingTaskSequence;
+                existingTaskSequence taskSequence = comboBoxTaskSeq.SelectedItem as existingTaskSequence;
                 // With no selection, the name and ID keep whatever the argument held before.
-                if (ets != null)
+                if (taskSequence != null)
                 {
-                    string tName = ets.packageName;
-                    string tId = ets.packageID;
+                    string tName = taskSequence.packageName;
+                    string tId = taskSequence.packageID;
                     taskSequenceArgument.TaskSequenceName = tName;
                     taskSequenceArgument.TaskSequenceID = tId;
                 }

@@ -311,7 +311,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                         }
                         catch (Exception ex)
                         {
-                            Log.Error(ex.Message.ToString());
+                            Log.Error(ex.Message);
                             driverConfig.DriverImportStatus = DownloadImportStatus.Error;
                             if (!continueOnError)
                             {

@@ -192,7 +192,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     {
                         // A possible catch scenario here is catching a WELTETRAException thrown when an driver download failed. To handle this we
                         // log the error and continue on to the next driver.
-                        Log.Error("Skipped package creation " + driverPackageName + " with error " + excp.Message.ToString());
+                        Log.Error("Skipped package creation " + driverPackageName + " with error " + excp.Message);
                         continue;
                     }
                     catch (Exception excp)
@@ -200,7 +200,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                         // Any other exception is recorded as Error and the loop moves on to the
                         // next config.
                         status = DownloadImportStatus.Error;
-                        Log.Error(excp.Message.ToString());
+                        Log.Error(excp.Message);
                         continue;
                     }
                     finally

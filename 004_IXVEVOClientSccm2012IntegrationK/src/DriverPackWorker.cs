@@ -268,12 +268,12 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                         }
                         catch (WELTETRAException customEx)
                         {
-                            Log.Error($"Failed to create software pack {driverPackageName} with error {customEx.Message.ToString()}");
+                            Log.Error($"Failed to create software pack {driverPackageName} with error {customEx.Message}");
                             continue;
                         }
                         catch (Exception ex)
                         {
-                            Log.Error(ex.Message.ToString());
+                            Log.Error(ex.Message);
                             if (status == DownloadImportStatus.IN_PROGRESS)
                             {
                                 status = DownloadImportStatus.IMPORT_FAILED;

@@ -79,10 +79,10 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                 return;
             }
 
-            char[] _porcaracter = { ' ' };
+            char[] separators = { ' ' };
             // Splits on single spaces only; a double space yields an empty element, shifting
             // revision and pass one position right.
-            string[] items = versionRevPas.Split(_porcaracter);
+            string[] items = versionRevPas.Split(separators);
             if (items.Length >= 1)
             {
                 version = items[0];

@@ -809,13 +809,13 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             // The clicked row is taken from FocusedItem. With HoverSelection and OneClick
             // activation, this is the row under the pointer.
             string driverPackName = listViewDriverPack.FocusedItem.Text;
-            bool songs = false;
+            bool removedAny = false;
             do
             {
                 // Passes repeat until a full pass finds no row with this title and a non-empty
                 // product name. Each delete is expected to reload the list view, so the rows seen
                 // in one pass may be gone in the next.
-                songs = false; // we keep checking until we find no more matches as we may
+                removedAny = false; // we keep checking until we find no more matches as we may
                                // have deleted the entry and therefore the indexer will be
                                // different each time we do this.
 
@@ -829,11 +829,11 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                             // This deletes the whole model from the platform lists, so every pack
                             // that came from that model goes too, not just the clicked row.
                             doubleListBoxProduct.DeleteAvailablePlatform(productName); // this will send an event to structures this data and reload the list
-                            songs = true;
+                            removedAny = true;
                         }
                     }
                 }
-            } while (songs);
+            } while (removedAny);
         }
 
         #endregion

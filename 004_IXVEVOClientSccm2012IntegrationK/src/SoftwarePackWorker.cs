@@ -202,12 +202,12 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     }
                     catch (WELTETRAException customEx)
                     {
-                        Log.Error($"Failed to create software pack {softwarePackageName} with error {customEx.Message.ToString()}");
+                        Log.Error($"Failed to create software pack {softwarePackageName} with error {customEx.Message}");
                         continue;
                     }
                     catch (Exception ex)
                     {
-                        Log.Error(ex.Message.ToString());
+                        Log.Error(ex.Message);
                         status = downloadedFileList.Count > 0 ? DownloadImportStatus.PACKAGE_CREATION_FAILED : DownloadImportStatus.DOWNLOAD_FAILED;
                         continue;
                     }

@@ -356,7 +356,7 @@ namespace IXVEVO.Client.SccmIntegrationKit {
                     // Get target package information
                     string packageSourcePath = bootImagePackageInstance["PkgSourcePath"].StringValue;
 
-                    string IRbootArch = bootImagePackageInstance["Architecture"].StringValue.ToLower();
+                    string bootImageArchitecture = bootImagePackageInstance["Architecture"].StringValue.ToLower();
                     string packageVersion = bootImagePackageInstance["Version"].StringValue;
                     
                     string arch = string.Empty;
@@ -364,10 +364,10 @@ namespace IXVEVO.Client.SccmIntegrationKit {
 
                     // Only architecture codes "0" (x86) and "9" (x64) are accepted. DISM feature
                     // packages use "amd64" where the driver folders and the share path use "x64".
-                    if (IRbootArch == "0") {
+                    if (bootImageArchitecture == "0") {
                         arch = "x86";
                         dismArch = arch;
-                    } else if (IRbootArch == "9") {
+                    } else if (bootImageArchitecture == "9") {
                         arch = "x64";
                         dismArch = "amd64";
                     } else {
