@@ -18,7 +18,7 @@ using static IXVEVO.Tests.DialogDriver;
 namespace IXVEVO.Tests
 {
     /// <summary>
-    /// The driver-pack wizard (J1, J2, J3) opened as the console opens it, its pages filled and its
+    /// The driver-pack wizard opened as the console opens it, its pages filled and its
     /// Finish pressed, against the in-memory site, with the sample SoftPaqs of stubs/DownloadServer
     /// made and signed for the tests and published in a catalog that carries their SHA-256.
     /// </summary>

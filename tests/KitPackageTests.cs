@@ -13,7 +13,7 @@ using Xunit;
 namespace IXVEVO.Tests
 {
     /// <summary>
-    /// The kit's reboot step page (J5) and the installer's package calls (J6), against a site made
+    /// The kit's reboot step page and the installer's package calls, against a site made
     /// for the test.
     /// </summary>
     public class KitPackageTests : IDisposable

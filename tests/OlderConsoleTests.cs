@@ -18,8 +18,8 @@ namespace IXVEVO.Tests
 {
     /// <summary>
     /// The older console's kit (006), each dialog run the way the console runs it against a site
-    /// made for the test: J7 (a task sequence from the signed template) and J8 (a driver-pack
-    /// SoftPaq imported as a driver package), and the installer's BIOS Configuration package call (J6).
+    /// made for the test: a task sequence from the signed template and a driver-pack SoftPaq imported
+    /// as a driver package, and the installer's BIOS Configuration package call.
     /// The samples come from 006's Samples/make-samples.sh.
     /// </summary>
     public class OlderConsoleTests : IDisposable

@@ -16,9 +16,9 @@ using static IXVEVO.Tests.DialogDriver;
 namespace IXVEVO.Tests
 {
     /// <summary>
-    /// The older console's kit (006) against a site made for the test: J9 (WinPE drivers added to a
-    /// boot image through the image-tool stand-ins of stubs/ImageTools, with samples from its
-    /// make-samples.sh) and J10 (the configure-hardware step page).
+    /// The older console's kit (006) against a site made for the test: WinPE drivers added to a boot
+    /// image through the image-tool stand-ins of stubs/ImageTools, with samples from its
+    /// make-samples.sh, and the configure-hardware step page.
     /// </summary>
     public class WinPEAndHardwareTests : IDisposable
     {

@@ -334,7 +334,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     } //outer foreach
 
 
-                    //Fix EP-4812 We may run into duplicate tasks in the task sequence if we have two same drivers selected.
+                    //We may run into duplicate tasks in the task sequence if we have two same drivers selected.
                     //We need to ensure the update of driver config's import status.
                     foreach (DriverConfig driverConfig in driverConfigsToProcess)
                     {
