@@ -906,7 +906,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             {
                 // Titles are cut to 50 characters and descriptions to 512; a custom description is
                 // not shortened.
-                driverPackParams.NewPackageName = TruncateDriverPackageStringIfNeeded(name, 50, "title");
+                driverPackParams.NewPackageName = TruncateDriverPackageStringIfNeeded(name, SccmOperations.MAX_PACKAGE_NAME_LENGTH, "title");
                 driverPackParams.NewPackageDescription = description;
                 driverPackParams.PackageVersion = version;
             }
@@ -915,7 +915,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                 // use IXVEVO Client driver pack info file to create name and description
                 if (DriverPackInfo == null) { return null; }
 
-                driverPackParams.NewPackageName = TruncateDriverPackageStringIfNeeded(DriverPackInfo.Title, 50, "title"); // 50
+                driverPackParams.NewPackageName = TruncateDriverPackageStringIfNeeded(DriverPackInfo.Title, SccmOperations.MAX_PACKAGE_NAME_LENGTH, "title");
                 driverPackParams.NewPackageDescription = TruncateDriverPackageStringIfNeeded(DriverPackInfo.Description, 512, "description");
                 driverPackParams.PackageVersion = DriverPackInfo.Version;
             }
@@ -1111,7 +1111,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             driverPackObject["PkgSourcePath"].StringValue = driverPackParams.NewPackageSourcePath;
             driverPackObject["Version"].StringValue = driverPackParams.PackageVersion;
 
-            driverPackObject["PkgFlags"].IntegerValue = 128;
+            driverPackObject["PkgFlags"].IntegerValue = (int)SccmOperations.PackageFlags.PackageShare;
 
             driverPackObject.Put();
             driverPackObject.Get();

@@ -268,10 +268,10 @@ namespace IXVEVO.Client.SccmIntegrationKit
                 param.NewPackageSourcePath = output_net_path;
 
                 //Make sure the title isn't too long for SCCM.
-                if (driverPackageInfo.Title.Length > 50)
+                if (driverPackageInfo.Title.Length > SccmOperations.MAX_PACKAGE_NAME_LENGTH)
                 {
                     SimpleLog.WriteLog("Warning title is > 50 characters in length; truncating...", log);
-                    driverPackageInfo.Title = driverPackageInfo.Title.Substring(0, 50);
+                    driverPackageInfo.Title = driverPackageInfo.Title.Substring(0, SccmOperations.MAX_PACKAGE_NAME_LENGTH);
                 }
 
                 param.NewPackageName = driverPackageInfo.Title;

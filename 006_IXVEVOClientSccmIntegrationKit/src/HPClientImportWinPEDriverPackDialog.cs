@@ -660,9 +660,9 @@ namespace IXVEVO.Client.SccmIntegrationKit {
                         string packageName = string.Format(Properties.Resources.peDriverImageName, driverInfo.Version, arch);
 
                         // Warning, package name field cannot be greater than 50 characters for WinPE PE boot image package.
-                        if (packageName.Length > 50) {
+                        if (packageName.Length > SccmOperations.MAX_PACKAGE_NAME_LENGTH) {
                             SimpleLog.WriteDebugLog("Warning, package name is > 50 characters; trimming.", log);
-                            packageName = packageName.Substring(0, 50);
+                            packageName = packageName.Substring(0, SccmOperations.MAX_PACKAGE_NAME_LENGTH);
                             SimpleLog.WriteLog("Package name:" + packageName, log);
                         }
 

@@ -690,7 +690,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Package
             package["PkgSourceFlag"].IntegerValue = 2;
             package["PkgSourcePath"].StringValue = targetPath;
             package["PackageType"].IntegerValue = 0;
-            package["PkgFlags"].IntegerValue = 128;
+            package["PkgFlags"].IntegerValue = (int)SccmOperations.PackageFlags.PackageShare;
             package.Put();
             package.Get();
 
@@ -750,10 +750,10 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.Package
             this.PackageVersion = new CVAVersionRevised(version);
             // The name is limited to 50 characters. A 60-character name keeps its first 50, so two
             // names that differ only after character 50 become the same.
-            if (this.PackageName.Length > 50)
+            if (this.PackageName.Length > SccmOperations.MAX_PACKAGE_NAME_LENGTH)
             {
                 Log.Information("Warning, Name for SMS Object is > 50 characters; truncating...");
-                this.PackageName = this.PackageName.Substring(0, 50);
+                this.PackageName = this.PackageName.Substring(0, SccmOperations.MAX_PACKAGE_NAME_LENGTH);
             }
 
             this.PackageDescription = cva.GetDescription("us");

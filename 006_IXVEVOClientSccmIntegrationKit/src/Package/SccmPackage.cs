@@ -825,10 +825,10 @@ namespace IXVEVO.Client.SccmIntegrationKit.Package
             // Names are capped at 50 characters; a 62-character name keeps its first 50. The
             // installed package is then found by the truncated name, because later queries use
             // PackageName.
-            if (this.PackageName.Length > 50)
+            if (this.PackageName.Length > SccmOperations.MAX_PACKAGE_NAME_LENGTH)
             {
                 SimpleLog.WriteLog("Warning, Name for SMS Object is > 50 characters; truncating...", log);
-                this.PackageName = this.PackageName.Substring(0, 50);
+                this.PackageName = this.PackageName.Substring(0, SccmOperations.MAX_PACKAGE_NAME_LENGTH);
             }
             this.PackageDescription = cva.GetDescription("us");
             this.SoftpaqNumber = cva.GetCVAValue("Softpaq", "SoftpaqNumber");
