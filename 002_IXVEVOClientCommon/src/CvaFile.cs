@@ -95,9 +95,7 @@ namespace IXVEVO.Client.Common
             // Every dot in the file name gets ".original." inserted, not only the one before the
             // extension. For example, C:\sp\sp123.cva becomes C:\sp\sp123.original.cva. Folder
             // names are left as they are.
-            string tempFileName = Path.Combine(Path.GetDirectoryName(fileSpec), Path.GetFileName(fileSpec).Replace(".", ".original."));
-
-            return tempFileName;
+            return Path.Combine(Path.GetDirectoryName(fileSpec), Path.GetFileName(fileSpec).Replace(".", ".original."));
         }
 
         public DateTime GetCvaFileCreationTimeUtc()
@@ -192,9 +190,7 @@ namespace IXVEVO.Client.Common
         {
             // The extension is found in a lowercased copy, so ".CVA" matches too, but the original
             // casing of the path is kept. For example, C:\Pkg\SP123.CVA becomes C:\Pkg\SP123.exe.
-            string exeFilename = strCVAFileName.Substring(0, strCVAFileName.ToLower().LastIndexOf(CvaFileExtension)) + ExeFileExtension;
-
-            return exeFilename;
+            return strCVAFileName.Substring(0, strCVAFileName.ToLower().LastIndexOf(CvaFileExtension)) + ExeFileExtension;
         }
 
         /// <remarks>

@@ -18,8 +18,7 @@ namespace IXVEVO.Client.Common
         {
             // The output always ends with "\n", e.g. FormatLine("Init", "ok") returns
             // "Init::ok\n".
-            string line = String.Format("{0}::{1}\n", location, message);
-            return line;
+            return String.Format("{0}::{1}\n", location, message);
         }
 
         /// <summary>
@@ -31,8 +30,7 @@ namespace IXVEVO.Client.Common
         /// <returns>Standardized log message data.</returns>
         public static string FormatLine(string location, string valueName, string value)
         {
-            string line = String.Format("{0}::{1}={2}\n", location, valueName, value);
-            return line;
+            return String.Format("{0}::{1}={2}\n", location, valueName, value);
         }
 
         /// <summary>
@@ -61,8 +59,7 @@ namespace IXVEVO.Client.Common
         {
             // No newline is added here; the wrapping overloads supply one, because they pass in a
             // line from FormatLine.
-            string line = String.Format("ERROR={0}", message);
-            return line;
+            return String.Format("ERROR={0}", message);
         }
 
         /// <summary>
@@ -75,9 +72,7 @@ namespace IXVEVO.Client.Common
         public static string FormatErrorLine(string location, string valueName, string value)
         {
             // For example FormatErrorLine("Init", "code", "5") returns "ERROR=Init::code=5\n".
-            string line = FormatErrorLine(FormatLine(location, valueName, value));
-
-            return line;
+            return FormatErrorLine(FormatLine(location, valueName, value));
         }
 
         /// <summary>
@@ -89,9 +84,7 @@ namespace IXVEVO.Client.Common
         public static string FormatErrorLine(string location, string error)
         {
             // For example FormatErrorLine("Init", "boom") returns "ERROR=Init::error=boom\n".
-            string line = FormatErrorLine(FormatLine(location, "error", error));
-
-            return line;
+            return FormatErrorLine(FormatLine(location, "error", error));
         }
 
         /// <summary>

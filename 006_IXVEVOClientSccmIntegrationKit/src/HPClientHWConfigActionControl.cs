@@ -428,9 +428,7 @@ namespace IXVEVO.Client.SccmIntegrationKit
 
         private HWConfigurationOptions GetDefaultConfigurationType()
         {
-            HWConfigurationOptions type = HWConfigurationOptions.SetBIOSConfiguration;
-
-            return type;
+            return HWConfigurationOptions.SetBIOSConfiguration;
         }//End of GetDefaultConfigurationType
 
         /// <summary>

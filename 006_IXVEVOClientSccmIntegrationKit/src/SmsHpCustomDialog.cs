@@ -247,9 +247,7 @@ namespace IXVEVO.Client.SccmIntegrationKit
             // metadata lookup falls back to the file the extraction produces.
             VerifySignatureAndExtractSoftpaq(softpaqFileInfo, softpaqId, tempFolder);
 
-            FileInfo cvaInfo = CheckCVAFilePresent(webCvaInfo, softpaqId, tempFolder);
-
-            return cvaInfo;
+            return CheckCVAFilePresent(webCvaInfo, softpaqId, tempFolder);
         }
 
         [PermissionSetAttribute(SecurityAction.LinkDemand, Name = "FullTrust")]

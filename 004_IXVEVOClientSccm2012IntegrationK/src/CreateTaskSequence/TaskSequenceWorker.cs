@@ -881,9 +881,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit.CreateTaskSequence
 
             // This assumes the package has a program instance at this path, and reads its
             // ProgramName.
-            IResultObject programName = sccmServerConnection.GetInstance("SMS_Program.PackageID='" + softwarePackID + "'");
-            string progName = programName["ProgramName"].StringValue;
-            return progName;
+            IResultObject program = sccmServerConnection.GetInstance("SMS_Program.PackageID='" + softwarePackID + "'");
+            return program["ProgramName"].StringValue;
         }
 
         /// <summary>
