@@ -23,8 +23,8 @@ namespace IXVEVO.Client.Common
         /// Creates a Version object by breaking down the LCVA version field 
         /// ex: 3.5.8.0
         /// </summary>
-        /// <param name="CVAVersionV2"></param>
-        public CVAVersionRevised(string CVAVersionV2)
+        /// <param name="cvaVersion"></param>
+        public CVAVersionRevised(string cvaVersion)
         {
             // Defaults are set first so that any part not assigned below reads "0".
             InitVersionFields();
@@ -32,7 +32,7 @@ namespace IXVEVO.Client.Common
             // Null input throws NullReferenceException. Fewer than four parts throws
             // FormatException. Parts after the fourth are ignored, e.g. "3.5.8.0.1" becomes
             // 3.5.8.0. Empty parts are kept as empty strings.
-            string[] splitVersion = CVAVersionV2.Split('.');
+            string[] splitVersion = cvaVersion.Split('.');
 
             if (splitVersion.Length < 4)
             {

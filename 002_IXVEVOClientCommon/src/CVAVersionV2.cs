@@ -14,11 +14,11 @@ namespace IXVEVO.Client.Common
         public string Revision { get; private set; }
         public string Pass { get; private set; }
 
-        public CVAVersionV2(string CVAVersionV2)
+        public CVAVersionV2(string cvaVersion)
         {
             InitVersionFields();
 
-            string[] versions = CVAVersionV2.Split('.');
+            string[] versions = cvaVersion.Split('.');
             if (versions.Length < 4)
             {
                 throw new FormatException();

@@ -147,8 +147,8 @@ namespace IXVEVO.Client.CompressedFile
                         // The signature is checked before the CAB offset is looked up, so a
                         // package that fails verification is rejected without its contents being
                         // parsed.
-                        if (dupSigningVerification.IsSignedByHP(localPath, out Subject) !=
-                            dupSigningVerification.SigningResult.HPSigned)
+                        if (SoftPaqSigningVerification.IsSignedByHP(localPath, out Subject) !=
+                            SoftPaqSigningVerification.SigningResult.HPSigned)
                         {
                             throw new FileLoadException(String.Format(IXVEVO.Client.CompressedFile.Properties.Resources.ErrorNotHPSigned, errorMessage));
                         }

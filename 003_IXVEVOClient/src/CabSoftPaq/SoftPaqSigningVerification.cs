@@ -7,7 +7,7 @@ namespace CabSoftPaq
     /// The SoftPaq library's own entry to the company-signature check; the check itself is
     /// SigningVerification's (Authenticode signature and chain, then the signer's organisation).
     /// </summary>
-    public static class dupSigningVerification
+    public static class SoftPaqSigningVerification
     {
         public enum SigningResult
         {
