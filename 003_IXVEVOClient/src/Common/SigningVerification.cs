@@ -7,8 +7,8 @@ namespace IXVEVO.Client.Common
 {
     public class SigningVerification
     {
-        private static string hpCNCompanyName = "Northwind Devices Inc.";
-        private static string msCNComapnyName = "Microsoft Corporation";
+        private static string hpCompanyName = "Northwind Devices Inc.";
+        private static string msCompanyName = "Microsoft Corporation";
 
         private static readonly Guid WinTrustActionGenericVerifyV2 = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
 
@@ -71,12 +71,12 @@ namespace IXVEVO.Client.Common
 
         public static bool VerifySignedByHP(string target)
         {
-            return VerifySignedByCompany(target, hpCNCompanyName);
+            return VerifySignedByCompany(target, hpCompanyName);
         }
 
         public static bool VerifySignedByMicrosoft(string target)
         {
-            return VerifySignedByCompany(target, msCNComapnyName);
+            return VerifySignedByCompany(target, msCompanyName);
         }
 
         static private bool VerifySignedByCompany(string target, string companyName)
