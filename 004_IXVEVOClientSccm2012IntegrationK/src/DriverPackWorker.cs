@@ -315,19 +315,9 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                         }
                     }
 
-                    try
-                    {
-                        KitUtilities.CleanResidualFiles();
-                    }
-                    catch (Exception ex)
-                    {
-                        Log.Error("Cleanup after driver processing failed: " + ex.ToString());
-                    }
-                    finally
-                    {
-                        // Ends the GetConsumingEnumerable loop on the caller's thread.
-                        updates.CompleteAdding();
-                    }
+                    KitUtilities.CleanResidualFiles();
+                    // Ends the GetConsumingEnumerable loop on the caller's thread.
+                    updates.CompleteAdding();
                 });
 
 

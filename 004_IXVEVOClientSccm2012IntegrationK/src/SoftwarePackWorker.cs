@@ -243,20 +243,10 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     }
                 }
 
-                try
-                {
-                    KitUtilities.CleanResidualFiles();
-                }
-                catch (Exception ex)
-                {
-                    Log.Error("Cleanup after software processing failed: " + ex.ToString());
-                }
-                finally
-                {
-                    // Releases the consuming loop below; if it were skipped, DoWork would block
-                    // forever.
-                    updates.CompleteAdding();
-                }
+                KitUtilities.CleanResidualFiles();
+                // Releases the consuming loop below; if it were skipped, DoWork would block
+                // forever.
+                updates.CompleteAdding();
 
             });
 

@@ -491,6 +491,10 @@ namespace IXVEVO.Client.SccmCommon
     {
       string[] fileExtensions = {".cva",".exe"};
       DirectoryInfo directory = new DirectoryInfo(GetDriverPackCatalogDownloadFolder());
+      // Nothing was downloaded in this run when the folder is missing. Listing it would throw,
+      // and every worker calls this just before it ends its progress loop.
+      if (!directory.Exists)
+        return;
       foreach (FileInfo file in directory.GetFiles().Where(p => fileExtensions.Contains(p.Extension)).ToArray())
       {
         try
