@@ -58,15 +58,16 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                 if (logFilePath.Length == 0 || error.Length > 0)
                 {
                     Console.WriteLine(FormatLogString.FormatErrorLine("HPClientCustomRebootTaskControl", "error", error));
-                    return;
                 }
-
-                IXVEVO.Logging.Serilog.LogInit.CreateLogger(new NameValueCollection
+                else
                 {
-                    { "logging:filePath", logFilePath },
-                    { "logging:destination", "Files" },
-                    { "logging:level", kitRegInfo.GetDebugLogValueBool() ? "Debug" : "Information" }
-                });
+                    IXVEVO.Logging.Serilog.LogInit.CreateLogger(new NameValueCollection
+                    {
+                        { "logging:filePath", logFilePath },
+                        { "logging:destination", "Files" },
+                        { "logging:level", kitRegInfo.GetDebugLogValueBool() ? "Debug" : "Information" }
+                    });
+                }
 
                 Module = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
                 Log.Information(string.Format("Load({0})", Module));

@@ -69,16 +69,16 @@ namespace IXVEVO.Client.SccmIntegrationKit
 				sccmBase = new Sccm2007();
 				string error = String.Empty;
 				string tempPath = sccmBase.GetLogFilePath("hpclient_customrebootcontrol.log", out error);
-				// Returning here skips InitializeComponent, so no child controls are created and
-				// log stays null.
+				// Without a log path, log stays null and the page is built without a log.
 				if (tempPath.Length == 0 || error.Length > 0)
 				{
 					System.Console.WriteLine(FormatLogString.FormatErrorLine("HPClientCustomRebootTaskControl", "error", error));
-					return;
 				}
-
-				// Debug lines are written only when the debug log value is exactly 1.
-				log = new SimpleLog(tempPath, sccmBase.GetDebugLogValue() == 1 ? true : false);
+				else
+				{
+					// Debug lines are written only when the debug log value is exactly 1.
+					log = new SimpleLog(tempPath, sccmBase.GetDebugLogValue() == 1 ? true : false);
+				}
 
 				Module = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
 				SimpleLog.WriteDebugLog(string.Format("Load({0})", Module), log);
