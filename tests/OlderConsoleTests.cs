@@ -93,11 +93,12 @@ namespace IXVEVO.Tests
             Assert.Equal(new[] { "Task sequence Deploy XP was created." }, messages);
             IResultObject package = Query("SELECT * FROM SMS_TaskSequencePackage WHERE Name='Deploy XP'").Single();
             List<IResultObject> steps = Steps(package.GetSingleItem("Sequence")).ToList();
-            Assert.Equal(new[] { "Apply Operating System Image", "Apply Storage Driver pack", "Restart Computer" }, steps.Select(s => s["Name"].StringValue));
+            Assert.Equal(new[] { "Apply Operating System Image", "Apply Storage Driver pack", "Set BIOS Configuration", "Restart Computer" }, steps.Select(s => s["Name"].StringValue));
             Assert.Equal(ImagePackageId, steps[0]["ImagePackageID"].StringValue);
-            Assert.Equal(SupportToolsPackageId, steps[2]["PackageID"].StringValue);
-            Assert.Equal(@"CONTOSO\deploy", steps[2]["UserAccount"].StringValue);
-            Assert.Equal("secret", steps[2]["UserPassword"].StringValue);
+            Assert.Equal("ABC00012", steps[2]["PackageID"].StringValue);
+            Assert.Equal(SupportToolsPackageId, steps[3]["PackageID"].StringValue);
+            Assert.Equal(@"CONTOSO\deploy", steps[3]["UserAccount"].StringValue);
+            Assert.Equal("secret", steps[3]["UserPassword"].StringValue);
         }
 
         [Theory]

@@ -1723,6 +1723,12 @@ namespace IXVEVO.Client.SccmIntegrationKit
                     templateXml = templateXml.Replace("XXX00001", input.HPClientSupportToolsPackageId);
                 }
 
+                // HW Config package id - Replace XXX00002 placeholder with the actual id for the BIOS configuration package.
+                if (!String.IsNullOrEmpty(input.HpClientHWConfigPackageId))
+                {
+                    templateXml = templateXml.Replace("XXX00002", input.HpClientHWConfigPackageId);
+                }
+
                 // Done...
                 SimpleLog.WriteDebugLog(FormatLogString.FormatMethodReturn("ReplaceDummyPackageIds", true), log);
                 return true;
