@@ -316,6 +316,24 @@ namespace IXVEVO.Tests
                 + " Setup Windows and ConfigMgr]", Outline("Deploy"));
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TaskSequence_GivesEachDriverPackTheModelsOfEveryPlatformThatChoseIt(bool asSoftware)
+        {
+            // 8a2c (between the two others in the wizard's list) shares 8a1f's driver pack, which is imported once.
+            Finish(DownloadAndImport, asSoftware, d => true, s => false, page =>
+            {
+                Field<RadioButton>(page, "radioButtonAddNew").Checked = true;
+                Field<TextBox>(page, "textBoxTaskName").Text = "New TS";
+            }, "8a1f", "8a2c", "8b3c");
+
+            IResultObject driverGroup = Query("SELECT * FROM SMS_TaskSequencePackage WHERE Name='New TS'").Single().GetSingleItem("Sequence").GetArrayItems("Steps").First();
+            Assert.Equal(new[] { "product like '%8A1F%' or product like '%8A20%' or product like '%8A2C%'", "product like '%8B3C%'" },
+                driverGroup.GetArrayItems("Steps").Select(s => s.GetSingleItem("Condition").GetArrayItems("Operands").Single()["Query"].StringValue)
+                    .Where(q => q != null).Select(q => q.Substring("select * from win32_baseboard where ".Length)));
+        }
+
         [Fact]
         public void CreateDriverPack_MakesASoftwarePackageOfTheChosenSoftwareOfEachPlatform()
         {

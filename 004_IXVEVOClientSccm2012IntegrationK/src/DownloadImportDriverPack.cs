@@ -72,6 +72,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 List<string> newPackageIDList = new List<string>(); // collection of package's ids 
+                List<DriverConfig> newPackageConfigList = new List<DriverConfig>(); // the config each of those ids was imported for
                 try
                 {                    
                     List<string> downloadedFileSpecList = new List<string>(); // collection of the downloaded files
@@ -220,11 +221,11 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                                         throw importDriverPack.Error ?? new WELTETRAException("Failed to import the driver pack " + driverPackDataObject.Id + ".");
                                     }
 
-                                    // The package ID is read from the imported driver package. It
-                                    // is later matched with configs by order in
-                                    // generateTaskSequenceDPInput.
+                                    // The package ID is read from the imported driver package and
+                                    // kept with its config for generateTaskSequenceDPInput.
                                     string packageID = importDriverPack.ImportedDriverPack["PackageID"].StringValue;
                                     newPackageIDList.Add(packageID);
+                                    newPackageConfigList.Add(driverConfig);
 
 
 
@@ -274,11 +275,12 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                                         // package recorded for the task sequence.
                                         if (sccmHPPackage.InstallPackage(sccmServerConnection, false) == 0)
                                         {
-                                            //Associate the software packge with their target platform (driver_as_software_pack -> this platform package)
+                                            //Associate the software packge with their target platforms (driver_as_software_pack -> this platform package),
+                                            //those of all configs that chose the same driver pack (see UniqueDriverPacks)
                                             var softwarePackageInput = new SoftwarePackInput()
                                             {
                                                 SoftwarePackID = sccmHPPackage.PackageID,
-                                                SelectedPlatforms = new List<string>() { driverConfig.platform.SystemID },
+                                                SelectedPlatforms = settings.DriverConfigs.FindAll(c => c.DriverList != null && c.DriverList.Count > 0 && c.DriverList[0].Id?.Trim().ToLower() == driverConfig.DriverList[0].Id?.Trim().ToLower()).ConvertAll(c => c.platform.SystemID),
                                                 StepName = sccmHPPackage.Name,
                                                 Description = softwarePackDescription
                                             };
@@ -384,7 +386,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     }
                     else
                     {
-                        settings.taskSequenceArgument.DriverPackIDList = generateTaskSequenceDPInput(newPackageIDList);
+                        settings.taskSequenceArgument.DriverPackIDList = generateTaskSequenceDPInput(newPackageIDList, newPackageConfigList);
                     }
 
                     
@@ -511,34 +513,32 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
 
         //We cannot use the Index of the list here. We need to consider the config setting.
         //After Resetting the config. User may delete some driver packs of the selected OS.
-        private List<DriverStepInput> generateTaskSequenceDPInput(List<string> driverPackIDList)
+        //So each id goes to the configs that chose the driver pack it was imported for.
+        private List<DriverStepInput> generateTaskSequenceDPInput(List<string> driverPackIDList, List<DriverConfig> driverPackConfigList)
         {
 
             var workflowContainer = new List<DriverStepInput>();
 
             int count = 0;
-            int driverConfigIndex = 0;
            
             foreach (var item in driverPackIDList)
             {             
-                while (driverConfigIndex < settings.DriverConfigs.Count && (!settings.DriverConfigs[driverConfigIndex].DoCreateDriverpaq || settings.DriverConfigs[driverConfigIndex].DriverImportStatus != DownloadImportStatus.ImportSucceed))
-                {                  
-                    driverConfigIndex++;
-                }
+                // The same first driver pack makes the same config, as in UniqueDriverPacks. A
+                // config that creates no driver package or failed to import gets no step.
+                string driverID = driverPackConfigList[count].DriverList[0].Id?.Trim().ToLower();
+                List<DriverConfig> driverConfigs = settings.DriverConfigs.FindAll(c => c.DoCreateDriverpaq && c.DriverImportStatus == DownloadImportStatus.ImportSucceed && c.DriverList[0].Id?.Trim().ToLower() == driverID);
+                count++;
+                if (driverConfigs.Count == 0) continue;
 
-                if (driverConfigIndex >= settings.DriverConfigs.Count) break; 
-
-                var driverPackInstance = sccmServerConnection.GetInstance("SMS_DriverPackage.PackageID='" + driverPackIDList[count] + "'");
+                var driverPackInstance = sccmServerConnection.GetInstance("SMS_DriverPackage.PackageID='" + item + "'");
                 var driverPackParameter = new DriverStepInput()
                 {
                     StepName = driverPackInstance["Name"].StringValue,
-                    DriverPackID = driverPackIDList[count],
-                    SelectedPlatforms = settings.DriverConfigs[driverConfigIndex].platform == null ? new List<string>() : new List<string>() { settings.DriverConfigs[driverConfigIndex].platform.SystemID },
+                    DriverPackID = item,
+                    SelectedPlatforms = driverConfigs.FindAll(c => c.platform != null).ConvertAll(c => c.platform.SystemID),
                     Description = driverPackInstance["Description"].StringValue,
                 };
 
-                count++;
-                driverConfigIndex++;
                 workflowContainer.Add(driverPackParameter);
 
             }
