@@ -280,7 +280,7 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                                             var softwarePackageInput = new SoftwarePackInput()
                                             {
                                                 SoftwarePackID = sccmHPPackage.PackageID,
-                                                SelectedPlatforms = settings.DriverConfigs.FindAll(c => c.DriverList != null && c.DriverList.Count > 0 && c.DriverList[0].Id?.Trim().ToLower() == driverConfig.DriverList[0].Id?.Trim().ToLower()).ConvertAll(c => c.platform.SystemID),
+                                                SelectedPlatforms = settings.DriverConfigs.FindAll(c => GetFirstDriverPackId(c) == GetFirstDriverPackId(driverConfig)).ConvertAll(c => c.platform.SystemID),
                                                 StepName = sccmHPPackage.Name,
                                                 Description = softwarePackDescription
                                             };
@@ -340,16 +340,11 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
                     //We need to ensure the update of driver config's import status.
                     foreach (DriverConfig driverConfig in driverConfigsToProcess)
                     {
-                        // Configs reach this loop only if they had a non-empty id, so
-                        // DriverList[0] exists.
-                        string processedDriverID = driverConfig.DriverList[0].Id?.Trim().ToLower();
+                        // Configs reach this loop only if they had a non-empty id.
+                        string processedDriverID = GetFirstDriverPackId(driverConfig);
                         foreach (DriverConfig configToUpdateImportStatus in settings.DriverConfigs)
                         {
-                            string id = null;
-                            if (configToUpdateImportStatus.DriverList != null && configToUpdateImportStatus.DriverList.Count > 0)
-                            {
-                                id = configToUpdateImportStatus.DriverList[0].Id?.Trim().ToLower();
-                            }
+                            string id = GetFirstDriverPackId(configToUpdateImportStatus);
                             if (!string.IsNullOrEmpty(id) && processedDriverID == id)
                             {
                                 configToUpdateImportStatus.DriverImportStatus = driverConfig.DriverImportStatus;
@@ -444,17 +439,26 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
         {           
             foreach (DriverConfig driverConfig in settings.DriverConfigs)
             {
-                string driverID = null;
-                if (driverConfig.DriverList != null && driverConfig.DriverList.Count > 0)
-                {
-                    driverID = driverConfig.DriverList[0].Id?.Trim().ToLower();
-                }
+                string driverID = GetFirstDriverPackId(driverConfig);
                 if (!string.IsNullOrEmpty(driverID) && !uniqueDriverPackIds.Contains(driverID))
                 {
                     uniqueDriverPackIds.Add(driverID);
                     uniqueDriverPacks.Add(driverConfig);
                 }
             }
+        }
+
+        /// <summary>
+        /// The id of the config's first driver pack, trimmed and lowercased: configs with the same
+        /// one count as one driver pack. Null when the config has no driver pack.
+        /// </summary>
+        private static string GetFirstDriverPackId(DriverConfig driverConfig)
+        {
+            if (driverConfig.DriverList == null || driverConfig.DriverList.Count == 0)
+            {
+                return null;
+            }
+            return driverConfig.DriverList[0].Id?.Trim().ToLower();
         }
 
         /// <summary>
@@ -525,8 +529,8 @@ namespace IXVEVO.Client.Sccm2012.IntegrationKit
             {             
                 // The same first driver pack makes the same config, as in UniqueDriverPacks. A
                 // config that creates no driver package or failed to import gets no step.
-                string driverID = driverPackConfigList[count].DriverList[0].Id?.Trim().ToLower();
-                List<DriverConfig> driverConfigs = settings.DriverConfigs.FindAll(c => c.DoCreateDriverpaq && c.DriverImportStatus == DownloadImportStatus.ImportSucceed && c.DriverList[0].Id?.Trim().ToLower() == driverID);
+                string driverID = GetFirstDriverPackId(driverPackConfigList[count]);
+                List<DriverConfig> driverConfigs = settings.DriverConfigs.FindAll(c => c.DoCreateDriverpaq && c.DriverImportStatus == DownloadImportStatus.ImportSucceed && GetFirstDriverPackId(c) == driverID);
                 count++;
                 if (driverConfigs.Count == 0) continue;
 
